@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class InitializeManager : MonoBehaviour
+{
+    private void Start()
+    {
+        DiscordManager.Instance.Initialize();
+    }
+}
