@@ -8,9 +8,7 @@ using UnityEngine.UI;
 using UdpKit.Platform.Photon;
 using Photon.Realtime;
 using System;
-using static QuickChatMessage;
 using Steamworks;
-using Types;
 
 /// <summary>
 /// Starts Bolt as a host or client from the menu, creates the host's session, and builds the

@@ -1,0 +1,5 @@
+public enum DeathZoneType
+{
+    Shark,
+    Whirlpool
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Index into ObjectPool.ObjectsToPool.
+/// </summary>
+public enum ObjectPoolId
+{
+    MuzzleFireEffect,
+    CannonTrainEffect,
+    WaterSplashEffect
+}

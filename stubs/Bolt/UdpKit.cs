@@ -1,0 +1,71 @@
+// Stand-in for UdpKit's sessions and map (Photon Bolt's transport): UdpSession, UdpSessionSource, Map, PhotonSession.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UdpKit
+{
+    public enum UdpSessionSource
+    {
+        Photon
+    }
+
+    /// <summary>An open game as the matchmaking lists it.</summary>
+    public class UdpSession
+    {
+        public Guid Id { get; protected set; }
+
+        public string HostName { get; protected set; }
+
+        public UdpSessionSource Source { get; protected set; }
+
+        public int ConnectionsCurrent { get; protected set; }
+
+        public int ConnectionsMax { get; protected set; }
+    }
+
+    /// <summary>A read-only snapshot of a dictionary, enumerated as key/value pairs.</summary>
+    public class Map<TKey, TValue> : IEnumerable<KeyValuePair<TKey, TValue>>
+    {
+        readonly List<KeyValuePair<TKey, TValue>> pairs;
+
+        internal Map(IEnumerable<KeyValuePair<TKey, TValue>> source)
+        {
+            pairs = new List<KeyValuePair<TKey, TValue>>(source);
+        }
+
+        public IEnumerator<KeyValuePair<TKey, TValue>> GetEnumerator()
+        {
+            return pairs.GetEnumerator();
+        }
+
+        IEnumerator IEnumerable.GetEnumerator()
+        {
+            return GetEnumerator();
+        }
+    }
+}
+
+namespace UdpKit.Platform.Photon
+{
+    /// <summary>A session published through Photon's matchmaking.</summary>
+    public class PhotonSession : UdpSession
+    {
+        internal PhotonSession(string hostName, int connectionsCurrent, int connectionsMax)
+        {
+            Id = Guid.NewGuid();
+            HostName = hostName;
+            Source = UdpSessionSource.Photon;
+            ConnectionsCurrent = connectionsCurrent;
+            ConnectionsMax = connectionsMax;
+        }
+    }
+}
+
+namespace Photon.Realtime
+{
+    /// <summary>Nothing of Photon's realtime client is used; this declares its namespace for the project's using.</summary>
+    internal static class NamespaceMarker
+    {
+    }
+}

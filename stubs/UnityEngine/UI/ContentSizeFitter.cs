@@ -1,0 +1,9 @@
+// Stand-in for UnityEngine.UI.ContentSizeFitter (Unity UI): a component to toggle; no layout is computed.
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+    public class ContentSizeFitter : UIBehaviour
+    {
+    }
+}
