@@ -329,6 +329,7 @@ public class BoatController : EntityBehaviour<IBoat>
 
             case BoatPositionEnum.Sail:
                 sail.ApplyInput(input);
+                anchor.ApplyInput(input);
                 break;
 
         }

@@ -67,6 +67,13 @@ public class BoatPositionManager : MonoBehaviour
                     MessageSystem.DisplayPlayerInvokedPositionWishMessage(player.state.username, GetPositionFromPlayer(player).Position, position);
                 }
             }
+            else
+            {
+                // A first wish is queued; the player may hold no station yet.
+                PositionWishes.Add(new BoatPosition(position, player));
+                player.state.wish = (int)position;
+                MessageSystem.DisplayPlayerInvokedPositionWishMessage(player.state.username, (BoatPositionEnum)player.state.position, position);
+            }
         }
 
         ResolvePositionWishes();

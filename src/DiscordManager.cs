@@ -34,12 +34,12 @@ public class DiscordManager : Singleton<DiscordManager>
             {
             });
 
-            // A join from an invite hands its secret to the menu's lobby join; this needs a
-            // "Canvas" object carrying MenuSceneBoltController.
+            // A join from an invite hands its secret to the menu's lobby join; this needs the
+            // "2D" object carrying MenuSceneBoltController.
             activityManager.OnActivityJoin += (string secret) =>
             {
                 Debug.Log("OnActivityJoin. Secret: " + secret);
-                GameObject.Find("Canvas").GetComponent<MenuSceneBoltController>().JoinLobby(secret);
+                GameObject.Find("2D").GetComponent<MenuSceneBoltController>().JoinLobby(secret);
             };
 
         }

@@ -12,9 +12,18 @@ namespace Bolt
     public class BoltEntity : MonoBehaviour
     {
         [NonSerialized]
-        object state;
+        StateProxy state;
         [NonSerialized]
-        readonly List<Command> commands = new List<Command>();
+        readonly List<INetworkCommandData> commands = new List<INetworkCommandData>();
+        [NonSerialized]
+        readonly Queue<Command> remoteCommands = new Queue<Command>();
+
+        /// <summary>The id peers know the entity by (0 until the server gives one); the prefab it was made from.</summary>
+        [field: NonSerialized]
+        internal int NetworkId { get; set; }
+
+        [field: NonSerialized]
+        internal PrefabId Prefab { get; set; }
 
         [field: NonSerialized]
         internal EntityBehaviour[] Behaviours { get; private set; } = new EntityBehaviour[0];
@@ -52,13 +61,18 @@ namespace Bolt
         /// </summary>
         public void AssignControl(BoltConnection connection)
         {
+            if (Controller == connection && !HasControl)
+            {
+                return;
+            }
             HasControl = false;
             Controller = connection;
+            Remote.ControlAssigned(this, connection);
         }
 
         public void QueueInput(INetworkCommandData input)
         {
-            commands.Add(input.Command);
+            commands.Add(input);
         }
 
         public static implicit operator GameObject(BoltEntity entity)
@@ -68,11 +82,31 @@ namespace Bolt
 
         internal TState GetState<TState>()
         {
-            if (state == null)
+            return (TState)(object)State;
+        }
+
+        /// <summary>The state behind the EntityBehaviour&lt;TState&gt; on this object; null when it has none.</summary>
+        internal StateProxy State
+        {
+            get
             {
-                state = DispatchProxy.Create<TState, StateProxy>();
+                if (state == null)
+                {
+                    foreach (EntityBehaviour behaviour in GetComponents<EntityBehaviour>())
+                    {
+                        for (Type type = behaviour.GetType(); type != null && state == null; type = type.BaseType)
+                        {
+                            if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(EntityBehaviour<>))
+                            {
+                                Type stateType = type.GetGenericArguments()[0];
+                                state = (StateProxy)DispatchProxy.Create(stateType, typeof(StateProxy));
+                                state.Interface = stateType;
+                            }
+                        }
+                    }
+                }
+                return state;
             }
-            return (TState)state;
         }
 
         internal void Attach(bool isOwner, bool isSceneEntity)
@@ -89,14 +123,33 @@ namespace Bolt
             IsAttached = false;
             HasControl = false;
             commands.Clear();
+            remoteCommands.Clear();
             ForEachBehaviour(behaviour => behaviour.Detached());
         }
 
-        internal Command[] TakeCommands()
+        internal INetworkCommandData[] TakeCommands()
         {
-            Command[] queued = commands.ToArray();
+            INetworkCommandData[] queued = commands.ToArray();
             commands.Clear();
             return queued;
+        }
+
+        /// <summary>Server side: a command received from the controlling client.</summary>
+        internal void QueueRemoteCommand(Command command)
+        {
+            remoteCommands.Enqueue(command);
+        }
+
+        /// <summary>One received command per fixed step, or all of them when more than five wait.</summary>
+        internal Command[] TakeRemoteCommands()
+        {
+            int count = remoteCommands.Count > 5 ? remoteCommands.Count : Math.Min(1, remoteCommands.Count);
+            Command[] taken = new Command[count];
+            for (int i = 0; i < count; i++)
+            {
+                taken[i] = remoteCommands.Dequeue();
+            }
+            return taken;
         }
 
         internal void ForEachBehaviour(Action<EntityBehaviour> call)

@@ -1,10 +1,9 @@
-// Stand-in for BoltNetwork and BoltLauncher (Photon Bolt): runs the network's local side in this process.
+// Stand-in for BoltNetwork and BoltLauncher (Photon Bolt): the network's local side; Remote links it to other processes.
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
-using UdpKit;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -44,8 +43,9 @@ namespace Bolt
         {
         }
 
-        static readonly Dictionary<PrefabId, GameObject> prefabs = new Dictionary<PrefabId, GameObject>();
-        static readonly List<BoltEntity> entities = new List<BoltEntity>();
+        internal static readonly Dictionary<PrefabId, GameObject> Prefabs = new Dictionary<PrefabId, GameObject>();
+        /// <summary>The attached entities, in the order they were attached.</summary>
+        internal static readonly List<BoltEntity> Entities = new List<BoltEntity>();
         static readonly Dictionary<Type, Component> globalBehaviours = new Dictionary<Type, Component>();
         static GameObject behavioursObject;
         static BoltNetworkModes mode;
@@ -74,17 +74,17 @@ namespace Bolt
         /// <summary>Host-facing: the prefab that Instantiate(id) copies.</summary>
         public static void RegisterPrefab(PrefabId id, GameObject prefab)
         {
-            prefabs[id] = prefab;
+            Prefabs[id] = prefab;
         }
 
         public static BoltEntity Instantiate(PrefabId prefabId)
         {
-            return Attach((GameObject)UnityEngine.Object.Instantiate(prefabs[prefabId]), true, false);
+            return Attach((GameObject)UnityEngine.Object.Instantiate(Prefabs[prefabId]), true, false, prefabId);
         }
 
         public static BoltEntity Instantiate(PrefabId prefabId, Vector3 position, Quaternion rotation)
         {
-            return Attach((GameObject)UnityEngine.Object.Instantiate(prefabs[prefabId], position, rotation), true, false);
+            return Attach((GameObject)UnityEngine.Object.Instantiate(Prefabs[prefabId], position, rotation), true, false, prefabId);
         }
 
         public static void Destroy(BoltEntity entity)
@@ -104,12 +104,12 @@ namespace Bolt
         }
 
         /// <summary>
-        /// Detaches every entity and destroys the instantiated ones, closes this process's session and removes the
-        /// global behaviours.
+        /// Detaches every entity and destroys the instantiated ones, closes the links to other processes and this
+        /// process's session, and removes the global behaviours.
         /// </summary>
         public static void Shutdown()
         {
-            foreach (BoltEntity entity in entities.ToArray())
+            foreach (BoltEntity entity in Entities.ToArray())
             {
                 Detach(entity);
                 if (!entity.IsSceneEntity && entity != null)
@@ -121,15 +121,21 @@ namespace Bolt
             singlePlayer = false;
             startDoneAfterFrames = -1;
             Server = null;
+            Remote.Stop();
             Matchmaking.BoltMatchmaking.CloseSession();
             UpdateGlobalBehaviours();
         }
 
         internal static void Start(BoltNetworkModes startMode, bool startSinglePlayer)
         {
+            Remote.Stop();
             mode = startMode;
             singlePlayer = startSinglePlayer;
             startDoneAfterFrames = 1;
+            if (startMode == BoltNetworkModes.Server && !startSinglePlayer)
+            {
+                Remote.Listen();
+            }
             UpdateGlobalBehaviours();
         }
 
@@ -143,14 +149,24 @@ namespace Bolt
             Engine.Destroying += OnDestroying;
         }
 
-        static BoltEntity Attach(GameObject gameObject, bool isOwner, bool isSceneEntity)
+        /// <summary>
+        /// Attaches the entity on the object: an owned one is announced to the clients; prepare (a proxy's received
+        /// state) runs before Attached.
+        /// </summary>
+        internal static BoltEntity Attach(GameObject gameObject, bool isOwner, bool isSceneEntity, PrefabId prefab, Action<BoltEntity> prepare = null)
         {
             BoltEntity entity = gameObject.GetComponent<BoltEntity>();
             if (entity == null)
             {
                 entity = gameObject.AddComponent<BoltEntity>();
             }
-            entities.Add(entity);
+            entity.Prefab = prefab;
+            if (isOwner)
+            {
+                Remote.Announce(entity);
+            }
+            prepare?.Invoke(entity);
+            Entities.Add(entity);
             entity.Attach(isOwner, isSceneEntity);
             return entity;
         }
@@ -159,7 +175,8 @@ namespace Bolt
         {
             if ((object)entity != null && entity.IsAttached)
             {
-                entities.Remove(entity);
+                Entities.Remove(entity);
+                Remote.Detached(entity);
                 entity.Detach();
             }
         }
@@ -174,7 +191,7 @@ namespace Bolt
             {
                 foreach (BoltEntity entity in SceneEntities())
                 {
-                    Attach(entity.gameObject, IsServer, true);
+                    Attach(entity.gameObject, IsServer, true, default);
                 }
             }
             UpdateGlobalBehaviours();
@@ -187,6 +204,7 @@ namespace Bolt
         {
             if (IsRunning && sceneLoadedWhileRunning)
             {
+                Remote.SceneStarted();
                 GlobalEventListenerBase.ForEach(listener => listener.SceneLoadLocalDone(scene, null));
             }
         }
@@ -202,12 +220,13 @@ namespace Bolt
         }
 
         /// <summary>
-        /// Per attached entity: SimulateController on the controller, the queued commands executed (controller and
-        /// owner are this one process, so once, as first execution), SimulateOwner on the owner.
+        /// Per attached entity: SimulateController on the controller, the queued commands executed once as first
+        /// execution (a client also sends them to the server, which executes those it receives), SimulateOwner on
+        /// the owner.
         /// </summary>
         static void OnFixedStep()
         {
-            foreach (BoltEntity entity in entities.ToArray())
+            foreach (BoltEntity entity in Entities.ToArray())
             {
                 if (entity == null)
                 {
@@ -218,7 +237,16 @@ namespace Bolt
                 {
                     entity.ForEachBehaviour(behaviour => behaviour.SimulateController());
                 }
-                foreach (Command command in entity.TakeCommands())
+                foreach (INetworkCommandData input in entity.TakeCommands())
+                {
+                    input.Command.IsFirstExecution = true;
+                    entity.ForEachBehaviour(behaviour => behaviour.ExecuteCommand(input.Command, false));
+                    if (mode == BoltNetworkModes.Client && entity.HasControl)
+                    {
+                        Remote.SendCommand(entity, input);
+                    }
+                }
+                foreach (Command command in entity.TakeRemoteCommands())
                 {
                     command.IsFirstExecution = true;
                     entity.ForEachBehaviour(behaviour => behaviour.ExecuteCommand(command, false));
@@ -228,10 +256,24 @@ namespace Bolt
                     entity.ForEachBehaviour(behaviour => behaviour.SimulateOwner());
                 }
             }
+            RunCallbacks();
+        }
+
+        /// <summary>The callbacks of the state values that changed since last run.</summary>
+        static void RunCallbacks()
+        {
+            foreach (BoltEntity entity in Entities.ToArray())
+            {
+                if (entity.IsAttached)
+                {
+                    entity.State?.RunCallbacks();
+                }
+            }
         }
 
         static void OnFrameEnd()
         {
+            RunCallbacks();
             if (startDoneAfterFrames > 0)
             {
                 startDoneAfterFrames--;
@@ -240,12 +282,8 @@ namespace Bolt
             {
                 startDoneAfterFrames = -1;
                 GlobalEventListenerBase.ForEach(listener => listener.BoltStartDone());
-                if (mode == BoltNetworkModes.Client)
-                {
-                    Map<Guid, UdpSession> sessions = Matchmaking.BoltMatchmaking.Sessions();
-                    GlobalEventListenerBase.ForEach(listener => listener.SessionListUpdated(sessions));
-                }
             }
+            Remote.Update();
         }
 
         static void OnDestroying(GameObject gameObject)

@@ -6,7 +6,9 @@ using UnityEngine;
 namespace Bolt
 {
     /// <summary>
-    /// Base of the project's events; Send delivers to every live GlobalEventListener's OnEvent for the event's type.
+    /// Base of the project's events; Send reaches everyone (the library's default target): every live
+    /// GlobalEventListener's OnEvent for the event's type here, and the peers (server → clients, client → server,
+    /// which passes it on to the other clients).
     /// </summary>
     public abstract class Event
     {
@@ -16,6 +18,7 @@ namespace Bolt
         public void Send()
         {
             GlobalEventListenerBase.Deliver(this);
+            Remote.SendEvent(this, null);
         }
     }
 

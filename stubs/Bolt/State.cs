@@ -22,15 +22,28 @@ namespace Bolt
     public class NetworkTransform
     {
         internal Transform Simulate { get; set; }
+
+        /// <summary>On a proxy: the owner's pose last received (local position and rotation), applied every frame.</summary>
+        internal bool Received { get; set; }
+
+        internal Vector3 Position { get; set; }
+
+        internal Quaternion Rotation { get; set; }
     }
 
     /// <summary>
-    /// Implements any state interface: property values stored by name, callbacks run when a set changes a value.
+    /// Implements any state interface: property values stored by name. A set that changes a value marks it, and the
+    /// library runs the marked properties' callbacks after the fixed step and at the end of the frame, as Bolt does
+    /// (so a value set twice in a row, like boatId = -1 then the id, calls back once with the final value).
     /// </summary>
     internal class StateProxy : DispatchProxy
     {
         internal readonly Dictionary<string, object> Values = new Dictionary<string, object>();
         readonly Dictionary<string, Action> callbacks = new Dictionary<string, Action>();
+        readonly List<string> changed = new List<string>();
+
+        /// <summary>The state interface this proxy implements (IBoat, IPlayer...).</summary>
+        internal Type Interface { get; set; }
 
         protected override object Invoke(MethodInfo targetMethod, object[] args)
         {
@@ -55,7 +68,7 @@ namespace Bolt
             return null;
         }
 
-        object Get(string property, Type type)
+        internal object Get(string property, Type type)
         {
             if (!Values.TryGetValue(property, out object value))
             {
@@ -72,14 +85,36 @@ namespace Bolt
             return value;
         }
 
-        void Set(string property, Type type, object value)
+        /// <summary>Stores a value (set here or received from the owner) and marks it when it changes.</summary>
+        internal void Set(string property, Type type, object value)
         {
-            bool changed = !Equals(Get(property, type), value);
-            Values[property] = value;
-            if (changed && callbacks.TryGetValue(property, out Action callback))
+            if (!Equals(Get(property, type), value) && !changed.Contains(property))
             {
-                callback();
+                changed.Add(property);
             }
+            Values[property] = value;
+        }
+
+        internal void RunCallbacks()
+        {
+            if (changed.Count == 0)
+            {
+                return;
+            }
+            string[] due = changed.ToArray();
+            changed.Clear();
+            foreach (string property in due)
+            {
+                if (callbacks.TryGetValue(property, out Action callback))
+                {
+                    Engine.Safe(callback);
+                }
+            }
+        }
+
+        internal Type PropertyType(string property)
+        {
+            return Interface.GetProperty(property)?.PropertyType;
         }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for Bolt's small types (Photon Bolt): PrefabId, BoltConnection, IProtocolToken, BoltNetworkModes.
+// Stand-in for Bolt's small types (Photon Bolt): PrefabId, IProtocolToken, BoltNetworkModes.
 using System;
 
 namespace Bolt
@@ -14,15 +14,6 @@ namespace Bolt
         {
             Value = value;
         }
-    }
-
-    /// <summary>
-    /// A link to another peer (the server as seen by a client, or a client as seen by the server).
-    /// </summary>
-    public class BoltConnection
-    {
-        /// <summary>Round-trip time in seconds.</summary>
-        public float PingNetwork { get; internal set; }
     }
 
     /// <summary>

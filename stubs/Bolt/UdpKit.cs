@@ -48,17 +48,20 @@ namespace UdpKit
 
 namespace UdpKit.Platform.Photon
 {
-    /// <summary>A session published through Photon's matchmaking.</summary>
+    /// <summary>A session published through Photon's matchmaking; here a server process on this machine and its port.</summary>
     public class PhotonSession : UdpSession
     {
-        internal PhotonSession(string hostName, int connectionsCurrent, int connectionsMax)
+        internal PhotonSession(Guid id, string hostName, int port, int connectionsCurrent, int connectionsMax)
         {
-            Id = Guid.NewGuid();
+            Id = id;
             HostName = hostName;
+            Port = port;
             Source = UdpSessionSource.Photon;
             ConnectionsCurrent = connectionsCurrent;
             ConnectionsMax = connectionsMax;
         }
+
+        internal int Port { get; }
     }
 }
 

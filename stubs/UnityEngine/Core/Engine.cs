@@ -16,6 +16,8 @@ namespace UnityEngine
         static readonly List<Invocation> invocations = new List<Invocation>();
         static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
         static readonly Dictionary<Type, FieldInfo[]> copiedFields = new Dictionary<Type, FieldInfo[]>();
+        // Every script of the live objects, in order; rebuilt after objects or components change.
+        static MonoBehaviour[] behaviourCache;
         static string pendingScene;
         static string startingScene;
         static int building;
@@ -29,7 +31,7 @@ namespace UnityEngine
 
         public static string ActiveScene { get; private set; }
 
-        internal static IEnumerable<GameObject> Live => live.ToArray();
+        internal static List<GameObject> Live => live;
 
         class Invocation
         {
@@ -69,6 +71,7 @@ namespace UnityEngine
                 go.isPrefab = true;
                 live.Remove(go);
             }
+            behaviourCache = null;
             return root;
         }
 
@@ -100,6 +103,7 @@ namespace UnityEngine
                 Time.fixedTime += Time.fixedDeltaTime;
                 RunStarts();
                 Broadcast("FixedUpdate");
+                Physics.Step(Time.fixedDeltaTime);
                 Safe(() => FixedStep?.Invoke());
             }
             Time.deltaTime = dt;
@@ -190,17 +194,15 @@ namespace UnityEngine
 
         static IEnumerable<MonoBehaviour> Behaviours()
         {
-            foreach (GameObject go in live.ToArray())
+            if (behaviourCache == null)
             {
-                if (!go.destroyed && go.activeInHierarchy)
+                behaviourCache = live.SelectMany(go => go.components).OfType<MonoBehaviour>().ToArray();
+            }
+            foreach (MonoBehaviour b in behaviourCache)
+            {
+                if (!b.destroyed && b.enabled && b.awoken && b.gameObject.activeInHierarchy)
                 {
-                    foreach (MonoBehaviour b in go.components.OfType<MonoBehaviour>().ToArray())
-                    {
-                        if (!b.destroyed && b.enabled && b.awoken)
-                        {
-                            yield return b;
-                        }
-                    }
+                    yield return b;
                 }
             }
         }
@@ -234,10 +236,12 @@ namespace UnityEngine
         internal static void Register(GameObject go)
         {
             live.Add(go);
+            behaviourCache = null;
         }
 
         internal static void Added(Component component)
         {
+            behaviourCache = null;
             if (building == 0 && component is MonoBehaviour && !component.gameObject.isPrefab && component.gameObject.activeInHierarchy)
             {
                 Awaken(component.gameObject, false);
@@ -353,6 +357,7 @@ namespace UnityEngine
                 }
                 component.gameObject.components.Remove(component);
                 component.destroyed = true;
+                behaviourCache = null;
             }
             else
             {
@@ -384,6 +389,7 @@ namespace UnityEngine
             }
             go.destroyed = true;
             live.Remove(go);
+            behaviourCache = null;
         }
 
         static void DoLoadScene()
