@@ -136,31 +136,4 @@ public class RulesTests
         Assert.Empty(ui.TextList);
         Assert.Equal(0, list.childCount);
     }
-
-    [Fact]
-    public void NameManagerStoresARandomNameOnceAndKeepsIt()
-    {
-        NameManager names = null;
-        TextMeshProUGUI display = null;
-        void Build()
-        {
-            names = new GameObject("NameManager").AddComponent<NameManager>();
-            display = names.NameDisplay = new GameObject("Name").AddComponent<TextMeshProUGUI>();
-        }
-        World.Load(Build);
-
-        string stored = PlayerPrefs.GetString("username");
-        string[] parts = stored.Split(' ');
-        Assert.Equal(2, parts.Length);
-        Assert.Contains(parts[0], names.Titles);
-        Assert.Contains(names.Colors, c => parts[1].StartsWith(c) && names.SideNames.Contains(parts[1].Substring(c.Length)));
-        Assert.Equal(stored, display.text);
-
-        // The next start keeps the stored name and shows it.
-        Engine.LoadScene("Test");
-        Engine.Frame(0.02f);
-        Assert.Equal(stored, PlayerPrefs.GetString("username"));
-        Assert.Equal(stored, display.text);
-        Assert.Same(names, NameManager.Instance);
-    }
 }

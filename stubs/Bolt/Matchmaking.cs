@@ -65,7 +65,7 @@ namespace Bolt.Matchmaking
 
         internal static void CloseSession()
         {
-            if (publishedFile != null)
+            if (publishedFile != null && File.Exists(publishedFile))
             {
                 File.Delete(publishedFile);
             }

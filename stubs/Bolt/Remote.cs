@@ -383,12 +383,7 @@ namespace Bolt
         /// <summary>A received event: the server passes it on to the other clients; then the listeners here hear it.</summary>
         static void Raise(BoltConnection connection, Message message)
         {
-            Type type = Type.GetType(message.Name);
-            if (type == null)
-            {
-                return;
-            }
-            Event evnt = (Event)Activator.CreateInstance(type);
+            Event evnt = (Event)Activator.CreateInstance(Type.GetType(message.Name));
             Wire.SetProperties(evnt, message.Values);
             evnt.RaisedBy = connection;
             if (BoltNetwork.IsServer)

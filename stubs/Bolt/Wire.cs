@@ -45,9 +45,10 @@ namespace Bolt
             return JsonSerializer.Deserialize<Message>(line, Options);
         }
 
+        /// <summary>A received value as the type; a JSON null (a string never set) stays null.</summary>
         internal static object FromJson(object element, Type type)
         {
-            return ((JsonElement)element).Deserialize(type, Options);
+            return element is JsonElement json ? json.Deserialize(type, Options) : null;
         }
 
         /// <summary>The settable public properties of an event or a command's input (RaisedBy and Command excluded).</summary>

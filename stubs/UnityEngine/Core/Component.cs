@@ -139,6 +139,7 @@ namespace UnityEngine
         internal IEnumerator routine;
         internal string methodName;
         internal float resumeAt;
+        internal int frame;
         internal Coroutine waitingFor;
         internal bool done;
     }

@@ -85,15 +85,11 @@ namespace UnityEngine
             {
                 DoLoadScene();
             }
+            // Time.time is the time at the start of this frame.
             Time.unscaledDeltaTime = dt;
             Time.deltaTime = dt;
+            Time.time += dt;
             RunStarts();
-            if (startingScene != null)
-            {
-                string scene = startingScene;
-                startingScene = null;
-                Safe(() => SceneStarted?.Invoke(scene));
-            }
 
             fixedAccumulator += dt;
             while (fixedAccumulator >= Time.fixedDeltaTime - 1e-6f)
@@ -107,7 +103,6 @@ namespace UnityEngine
                 Safe(() => FixedStep?.Invoke());
             }
             Time.deltaTime = dt;
-            Time.time += dt;
 
             RunStarts();
             Broadcast("Update");
@@ -117,6 +112,13 @@ namespace UnityEngine
             Safe(() => FrameEnd?.Invoke());
             Input.EndFrame();
             RunDestroys();
+            // After the new scene's first frame, once what its Awake destroyed (a kept singleton) is gone.
+            if (startingScene != null)
+            {
+                string scene = startingScene;
+                startingScene = null;
+                Safe(() => SceneStarted?.Invoke(scene));
+            }
             Time.frameCount++;
         }
 
@@ -463,6 +465,7 @@ namespace UnityEngine
             }
             c.waitingFor = null;
             c.resumeAt = 0;
+            c.frame = Time.frameCount;
             switch (c.routine.Current)
             {
                 case WaitForSeconds wait:
@@ -485,7 +488,8 @@ namespace UnityEngine
                 {
                     c.done = true;
                 }
-                if (c.done || Time.time < c.resumeAt || (c.waitingFor != null && !c.waitingFor.done))
+                // A coroutine goes on at the earliest in the frame after its last step.
+                if (c.done || c.frame == Time.frameCount || Time.time < c.resumeAt || (c.waitingFor != null && !c.waitingFor.done))
                 {
                     continue;
                 }
