@@ -80,11 +80,6 @@ namespace Bolt
             return (object)entity == null ? null : entity.gameObject;
         }
 
-        internal TState GetState<TState>()
-        {
-            return (TState)(object)State;
-        }
-
         /// <summary>The state behind the EntityBehaviour&lt;TState&gt; on this object; null when it has none.</summary>
         internal StateProxy State
         {

@@ -65,7 +65,7 @@ namespace Bolt
 
         public static bool IsSinglePlayer
         {
-            get { return IsRunning && singlePlayer; }
+            get { return singlePlayer; }
         }
 
         /// <summary>A client's connection to the server; null until a client has connected.</summary>
@@ -220,9 +220,8 @@ namespace Bolt
         }
 
         /// <summary>
-        /// Per attached entity: SimulateController on the controller, the queued commands executed once as first
-        /// execution (a client also sends them to the server, which executes those it receives), SimulateOwner on
-        /// the owner.
+        /// Per attached entity: SimulateController on the controller, the queued commands executed once (a client also
+        /// sends them to the server, which executes those it receives), SimulateOwner on the owner.
         /// </summary>
         static void OnFixedStep()
         {
@@ -239,7 +238,6 @@ namespace Bolt
                 }
                 foreach (INetworkCommandData input in entity.TakeCommands())
                 {
-                    input.Command.IsFirstExecution = true;
                     entity.ForEachBehaviour(behaviour => behaviour.ExecuteCommand(input.Command, false));
                     if (mode == BoltNetworkModes.Client && entity.HasControl)
                     {
@@ -248,7 +246,6 @@ namespace Bolt
                 }
                 foreach (Command command in entity.TakeRemoteCommands())
                 {
-                    command.IsFirstExecution = true;
                     entity.ForEachBehaviour(behaviour => behaviour.ExecuteCommand(command, false));
                 }
                 if (entity.IsAttached && entity.IsOwner)

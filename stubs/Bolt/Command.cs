@@ -11,7 +11,7 @@ namespace Bolt
 
     public abstract class Command
     {
-        /// <summary>True the first time a command is executed (false when the library resimulates it).</summary>
-        public bool IsFirstExecution { get; internal set; }
+        /// <summary>True the first time a command is executed; the stand-in never resimulates one.</summary>
+        public bool IsFirstExecution => true;
     }
 }

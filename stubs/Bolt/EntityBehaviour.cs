@@ -56,7 +56,7 @@ namespace Bolt
         /// <summary>The entity's state; every behaviour of the entity sees the same one.</summary>
         public TState state
         {
-            get { return entity.GetState<TState>(); }
+            get { return (TState)(object)entity.State; }
         }
     }
 }

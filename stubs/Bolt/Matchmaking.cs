@@ -124,26 +124,12 @@ namespace Bolt.Matchmaking
         static void Write(PhotonSession session)
         {
             Directory.CreateDirectory(Folder);
-            SessionFile entry = new SessionFile
-            {
-                Id = session.Id,
-                HostName = session.HostName,
-                Port = session.Port,
-                ConnectionsCurrent = session.ConnectionsCurrent,
-                ConnectionsMax = session.ConnectionsMax
-            };
+            SessionFile entry = new SessionFile(session.Id, session.HostName, session.Port, session.ConnectionsCurrent, session.ConnectionsMax);
             string temporary = publishedFile + ".tmp";
             File.WriteAllText(temporary, JsonSerializer.Serialize(entry));
             File.Move(temporary, publishedFile, true);
         }
 
-        class SessionFile
-        {
-            public Guid Id { get; set; }
-            public string HostName { get; set; }
-            public int Port { get; set; }
-            public int ConnectionsCurrent { get; set; }
-            public int ConnectionsMax { get; set; }
-        }
+        record SessionFile(Guid Id, string HostName, int Port, int ConnectionsCurrent, int ConnectionsMax);
     }
 }

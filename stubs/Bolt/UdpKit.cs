@@ -17,7 +17,7 @@ namespace UdpKit
 
         public string HostName { get; protected set; }
 
-        public UdpSessionSource Source { get; protected set; }
+        public UdpSessionSource Source => UdpSessionSource.Photon;
 
         public int ConnectionsCurrent { get; protected set; }
 
@@ -56,7 +56,6 @@ namespace UdpKit.Platform.Photon
             Id = id;
             HostName = hostName;
             Port = port;
-            Source = UdpSessionSource.Photon;
             ConnectionsCurrent = connectionsCurrent;
             ConnectionsMax = connectionsMax;
         }

@@ -5,7 +5,7 @@ namespace UnityEngine
 {
     public struct Touch
     {
-        public Vector2 position { get; set; }
+        public Vector2 position { get; }
     }
 
     public static class Input
@@ -16,16 +16,14 @@ namespace UnityEngine
 
         public static Vector3 mousePosition { get; set; }
 
-        /// <summary>The current touches; the host sets them.</summary>
-        public static Touch[] touches { get; set; } = new Touch[0];
-
-        public static int touchCount => touches.Length;
+        // No touch screen: there are never any touches.
+        public static int touchCount => 0;
 
         public static bool anyKeyDown => downThisFrame.Count > 0;
 
         public static Touch GetTouch(int index)
         {
-            return touches[index];
+            return default;
         }
 
         public static bool GetKey(KeyCode key)

@@ -26,7 +26,6 @@ namespace UnityEngine
         /// <summary>As in the engine, the "_Color" property.</summary>
         public Color color
         {
-            get => GetColor("_Color");
             set => SetColor("_Color", value);
         }
 

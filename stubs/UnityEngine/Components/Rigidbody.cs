@@ -9,7 +9,6 @@ namespace UnityEngine
     [System.Flags]
     public enum RigidbodyConstraints
     {
-        None = 0,
         FreezePositionY = 4,
         FreezeRotationX = 16,
         FreezeRotationZ = 64

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Texture and Texture2D (Unity engine): blank art, only identity and size.
+// Stand-in for UnityEngine.Texture and Texture2D (Unity engine): blank art, only identity.
 namespace UnityEngine
 {
     public class Texture : Object
@@ -7,13 +7,8 @@ namespace UnityEngine
 
     public class Texture2D : Texture
     {
-        public int width { get; }
-        public int height { get; }
-
         public Texture2D(int width, int height)
         {
-            this.width = width;
-            this.height = height;
         }
     }
 }

@@ -6,36 +6,22 @@ namespace UnityEngine
 {
     public class Component : Object
     {
-        [NonSerialized]
-        private GameObject owner;
+        public GameObject gameObject { get; internal set; }
 
-        public GameObject gameObject
-        {
-            get { return owner; }
-            internal set { owner = value; }
-        }
-
-        public Transform transform => owner.transform;
+        public Transform transform => gameObject.transform;
 
         public override string name
         {
-            get { return owner.name; }
-            set { owner.name = value; }
+            get { return gameObject.name; }
+            set { gameObject.name = value; }
         }
 
-        public string tag
-        {
-            get { return owner.tag; }
-            set { owner.tag = value; }
-        }
-
-        public bool CompareTag(string tag) => owner.CompareTag(tag);
-        public T GetComponent<T>() => owner.GetComponent<T>();
-        public Component GetComponent(Type type) => owner.GetComponent(type);
-        public T[] GetComponents<T>() => owner.GetComponents<T>();
-        public T GetComponentInChildren<T>(bool includeInactive = false) => owner.GetComponentInChildren<T>(includeInactive);
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => owner.GetComponentsInChildren<T>(includeInactive);
-        public T GetComponentInParent<T>() => owner.GetComponentInParent<T>();
+        public bool CompareTag(string tag) => gameObject.CompareTag(tag);
+        public T GetComponent<T>() => gameObject.GetComponent<T>();
+        public T[] GetComponents<T>() => gameObject.GetComponents<T>();
+        public T GetComponentInChildren<T>() => gameObject.GetComponentInChildren<T>();
+        public T[] GetComponentsInChildren<T>() => gameObject.GetComponentsInChildren<T>();
+        public T GetComponentInParent<T>() => gameObject.GetComponentInParent<T>();
     }
 
     public class Behaviour : Component
@@ -70,52 +56,14 @@ namespace UnityEngine
             return Engine.StartCoroutine(this, routine);
         }
 
-        public Coroutine StartCoroutine(string methodName)
-        {
-            return StartCoroutine((IEnumerator)Engine.Method(GetType(), methodName).Invoke(this, null));
-        }
-
         public void StopCoroutine(string methodName)
         {
             Engine.StopCoroutines(this, methodName);
         }
 
-        public void StopCoroutine(Coroutine routine)
-        {
-            if (routine != null)
-            {
-                routine.done = true;
-            }
-        }
-
-        public void StopAllCoroutines()
-        {
-            Engine.StopCoroutines(this, null);
-        }
-
-        public void Invoke(string methodName, float time)
-        {
-            Engine.Invoke(this, methodName, time, 0f);
-        }
-
         public void InvokeRepeating(string methodName, float time, float repeatRate)
         {
             Engine.Invoke(this, methodName, time, repeatRate);
-        }
-
-        public void CancelInvoke()
-        {
-            Engine.CancelInvoke(this, null);
-        }
-
-        public void CancelInvoke(string methodName)
-        {
-            Engine.CancelInvoke(this, methodName);
-        }
-
-        public static void print(object message)
-        {
-            Debug.Log(message);
         }
     }
 

@@ -9,7 +9,7 @@ namespace UnityEngine
 {
     public static class Engine
     {
-        static readonly List<GameObject> live = new List<GameObject>();
+        internal static readonly List<GameObject> Live = new List<GameObject>();
         static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
         static readonly List<(Object target, float at)> pendingDestroys = new List<(Object, float)>();
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
@@ -30,8 +30,6 @@ namespace UnityEngine
         public static event Action<GameObject> Destroying;
 
         public static string ActiveScene { get; private set; }
-
-        internal static List<GameObject> Live => live;
 
         class Invocation
         {
@@ -69,7 +67,7 @@ namespace UnityEngine
             foreach (GameObject go in Hierarchy(root))
             {
                 go.isPrefab = true;
-                live.Remove(go);
+                Live.Remove(go);
             }
             behaviourCache = null;
             return root;
@@ -96,7 +94,6 @@ namespace UnityEngine
             {
                 fixedAccumulator -= Time.fixedDeltaTime;
                 Time.deltaTime = Time.fixedDeltaTime;
-                Time.fixedTime += Time.fixedDeltaTime;
                 RunStarts();
                 Broadcast("FixedUpdate");
                 Physics.Step(Time.fixedDeltaTime);
@@ -155,7 +152,7 @@ namespace UnityEngine
             }
         }
 
-        internal static MethodInfo Method(Type type, string name)
+        static MethodInfo Method(Type type, string name)
         {
             if (!methods.TryGetValue((type, name), out MethodInfo method))
             {
@@ -198,7 +195,7 @@ namespace UnityEngine
         {
             if (behaviourCache == null)
             {
-                behaviourCache = live.SelectMany(go => go.components).OfType<MonoBehaviour>().ToArray();
+                behaviourCache = Live.SelectMany(go => go.components).OfType<MonoBehaviour>().ToArray();
             }
             foreach (MonoBehaviour b in behaviourCache)
             {
@@ -213,7 +210,7 @@ namespace UnityEngine
         {
             foreach (MonoBehaviour b in Behaviours())
             {
-                if (b.started && b && b.enabled && b.gameObject.activeInHierarchy)
+                if (b.started)
                 {
                     Call(b, message);
                 }
@@ -237,7 +234,7 @@ namespace UnityEngine
 
         internal static void Register(GameObject go)
         {
-            live.Add(go);
+            Live.Add(go);
             behaviourCache = null;
         }
 
@@ -280,7 +277,7 @@ namespace UnityEngine
 
         internal static void ActivityChanged(GameObject go, bool wasActive)
         {
-            if (go.isPrefab || building > 0 || !live.Contains(go))
+            if (go.isPrefab || building > 0 || !Live.Contains(go))
             {
                 return;
             }
@@ -390,7 +387,7 @@ namespace UnityEngine
                 c.destroyed = true;
             }
             go.destroyed = true;
-            live.Remove(go);
+            Live.Remove(go);
             behaviourCache = null;
         }
 
@@ -403,7 +400,7 @@ namespace UnityEngine
                 Debug.LogError("Scene '" + name + "' is not registered");
                 return;
             }
-            foreach (GameObject go in live.ToArray())
+            foreach (GameObject go in Live.ToArray())
             {
                 if (go.transform.parent == null && !go.keep && !go.destroyed)
                 {
@@ -412,7 +409,7 @@ namespace UnityEngine
             }
             pendingDestroys.RemoveAll(p => !p.target);
             ActiveScene = name;
-            int before = live.Count;
+            int before = Live.Count;
             building++;
             try
             {
@@ -422,7 +419,7 @@ namespace UnityEngine
             {
                 building--;
             }
-            foreach (GameObject go in live.Skip(before).Where(g => g.transform.parent == null).ToArray())
+            foreach (GameObject go in Live.Skip(before).Where(g => g.transform.parent == null).ToArray())
             {
                 Awaken(go, false);
             }
@@ -503,11 +500,6 @@ namespace UnityEngine
             invocations.Add(new Invocation { Owner = owner, Method = methodName, At = Time.time + time, Rate = rate });
         }
 
-        internal static void CancelInvoke(MonoBehaviour owner, string methodName)
-        {
-            invocations.RemoveAll(i => i.Owner == (object)owner && (methodName == null || i.Method == methodName));
-        }
-
         static void RunInvocations()
         {
             foreach (Invocation i in invocations.ToArray())
@@ -519,14 +511,7 @@ namespace UnityEngine
                 else if (Time.time >= i.At && i.Owner.isActiveAndEnabled)
                 {
                     Call(i.Owner, i.Method);
-                    if (i.Rate > 0)
-                    {
-                        i.At += i.Rate;
-                    }
-                    else
-                    {
-                        invocations.Remove(i);
-                    }
+                    i.At += i.Rate;
                 }
             }
         }

@@ -7,25 +7,15 @@ namespace UnityEngine
 {
     public sealed class GameObject : Object
     {
-        [NonSerialized]
         internal List<Component> components = new List<Component>();
         // Kept across scene loads (DontDestroyOnLoad).
-        [NonSerialized]
         internal bool keep;
         // Part of a prefab template: never live, gets no messages.
-        [NonSerialized]
         internal bool isPrefab;
-        [NonSerialized]
-        private bool active = true;
 
         public string tag { get; set; } = "Untagged";
         public int layer { get; set; }
         public Transform transform { get; private set; }
-        public GameObject gameObject => this;
-
-        public GameObject() : this("New Game Object")
-        {
-        }
 
         public GameObject(string name, params Type[] components)
         {
@@ -43,18 +33,18 @@ namespace UnityEngine
             }
         }
 
-        public bool activeSelf => active;
+        public bool activeSelf { get; private set; } = true;
 
-        public bool activeInHierarchy => active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
+        public bool activeInHierarchy => activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 
         public void SetActive(bool value)
         {
-            if (active == value)
+            if (activeSelf == value)
             {
                 return;
             }
             bool was = activeInHierarchy;
-            active = value;
+            activeSelf = value;
             Engine.ActivityChanged(this, was);
         }
 
@@ -94,19 +84,14 @@ namespace UnityEngine
             return default;
         }
 
-        public Component GetComponent(Type type)
-        {
-            return components.FirstOrDefault(c => type.IsInstanceOfType(c) && c);
-        }
-
         public T[] GetComponents<T>()
         {
             return components.Where(c => c).OfType<T>().ToArray();
         }
 
-        public T GetComponentInChildren<T>(bool includeInactive = false)
+        public T GetComponentInChildren<T>()
         {
-            if (!includeInactive && !activeInHierarchy)
+            if (!activeInHierarchy)
             {
                 return default;
             }
@@ -117,7 +102,7 @@ namespace UnityEngine
             }
             foreach (Transform child in transform.children)
             {
-                T found = child.gameObject.GetComponentInChildren<T>(includeInactive);
+                T found = child.gameObject.GetComponentInChildren<T>();
                 if (found != null)
                 {
                     return found;
@@ -126,15 +111,15 @@ namespace UnityEngine
             return default;
         }
 
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
+        public T[] GetComponentsInChildren<T>()
         {
             List<T> found = new List<T>();
-            if (includeInactive || activeInHierarchy)
+            if (activeInHierarchy)
             {
                 found.AddRange(GetComponents<T>());
                 foreach (Transform child in transform.children)
                 {
-                    found.AddRange(child.gameObject.GetComponentsInChildren<T>(includeInactive));
+                    found.AddRange(child.gameObject.GetComponentsInChildren<T>());
                 }
             }
             return found.ToArray();

@@ -1,21 +1,13 @@
 // Stand-in for UnityEngine.Object (Unity engine): names, destroyed-is-null, Instantiate and Destroy.
-using System;
 using System.Runtime.CompilerServices;
 
 namespace UnityEngine
 {
     public class Object
     {
-        [NonSerialized]
         internal bool destroyed;
-        [NonSerialized]
-        private string objectName = "";
 
-        public virtual string name
-        {
-            get { return objectName; }
-            set { objectName = value; }
-        }
+        public virtual string name { get; set; } = "";
 
         // A destroyed object compares equal to null and is false, as in the engine.
         public static implicit operator bool(Object o)
@@ -49,11 +41,6 @@ namespace UnityEngine
             return RuntimeHelpers.GetHashCode(this);
         }
 
-        public int GetInstanceID()
-        {
-            return RuntimeHelpers.GetHashCode(this);
-        }
-
         public override string ToString()
         {
             return name + " (" + GetType().Name + ")";
@@ -81,11 +68,6 @@ namespace UnityEngine
         public static T Instantiate<T>(T original, Transform parent) where T : Object
         {
             return (T)Engine.Instantiate(original, null, null, parent, false);
-        }
-
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
-        {
-            return (T)Engine.Instantiate(original, null, null, parent, worldPositionStays);
         }
 
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object

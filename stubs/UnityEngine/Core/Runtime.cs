@@ -10,9 +10,8 @@ namespace UnityEngine
     {
         public static float deltaTime { get; internal set; }
         public static float unscaledDeltaTime { get; internal set; }
-        public static float fixedDeltaTime { get; set; } = 0.02f;
+        public static float fixedDeltaTime => 0.02f;
         public static float time { get; internal set; }
-        public static float fixedTime { get; internal set; }
         public static int frameCount { get; internal set; }
     }
 
@@ -38,19 +37,19 @@ namespace UnityEngine
             Console.WriteLine("Exception: " + exception);
         }
 
-        public static void DrawLine(Vector3 start, Vector3 end, Color color = default, float duration = 0f)
+        public static void DrawLine(Vector3 start, Vector3 end, Color color)
         {
         }
 
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color = default, float duration = 0f)
+        public static void DrawRay(Vector3 start, Vector3 dir, Color color)
         {
         }
     }
 
     public static class Application
     {
-        public static int targetFrameRate { get; set; } = -1;
-        public static bool isFocused { get; set; } = true;
+        public static int targetFrameRate { get; set; }
+        public static bool isFocused => true;
 
         // The host ends when this is raised.
         public static event Action quitting;
@@ -67,7 +66,7 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// Kept in a file of "key, type, value" lines; the setting PLAYERPREFS_FILE names the file.
+    /// Kept in a file of "key&lt;tab&gt;value" lines; the setting PLAYERPREFS_FILE names the file.
     /// </summary>
     public static class PlayerPrefs
     {
@@ -77,7 +76,6 @@ namespace UnityEngine
 
         public static string Path
         {
-            get { return path; }
             set
             {
                 path = value;
@@ -112,9 +110,9 @@ namespace UnityEngine
             File.WriteAllLines(path, values.Select(p => p.Key + "\t" + p.Value));
         }
 
-        public static string GetString(string key, string defaultValue = "")
+        public static string GetString(string key)
         {
-            return Values().TryGetValue(key, out string value) ? value : defaultValue;
+            return Values().TryGetValue(key, out string value) ? value : "";
         }
 
         public static int GetInt(string key, int defaultValue = 0)

@@ -5,12 +5,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum Space
-    {
-        World,
-        Self
-    }
-
     public partial class Transform : Component, IEnumerable
     {
         [NonSerialized]
@@ -18,41 +12,23 @@ namespace UnityEngine
         [NonSerialized]
         internal List<Transform> children = new List<Transform>();
 
-        private Vector3 localPos = Vector3.zero;
-        private Quaternion localRot = Quaternion.identity;
-        private Vector3 localSc = Vector3.one;
-
-        public Vector3 localPosition
-        {
-            get { return localPos; }
-            set { localPos = value; }
-        }
-
-        public Quaternion localRotation
-        {
-            get { return localRot; }
-            set { localRot = value; }
-        }
-
-        public Vector3 localScale
-        {
-            get { return localSc; }
-            set { localSc = value; }
-        }
+        public Vector3 localPosition { get; set; }
+        public Quaternion localRotation { get; set; } = Quaternion.identity;
+        public Vector3 localScale { get; set; } = Vector3.one;
 
         public Vector3 position
         {
-            get { return parentTransform != null ? parentTransform.TransformPoint(localPos) : localPos; }
-            set { localPos = parentTransform != null ? parentTransform.InverseTransformPoint(value) : value; }
+            get { return parentTransform != null ? parentTransform.TransformPoint(localPosition) : localPosition; }
+            set { localPosition = parentTransform != null ? parentTransform.InverseTransformPoint(value) : value; }
         }
 
         public Quaternion rotation
         {
-            get { return parentTransform != null ? parentTransform.rotation * localRot : localRot; }
-            set { localRot = parentTransform != null ? Quaternion.Inverse(parentTransform.rotation) * value : value; }
+            get { return parentTransform != null ? parentTransform.rotation * localRotation : localRotation; }
+            set { localRotation = parentTransform != null ? Quaternion.Inverse(parentTransform.rotation) * value : value; }
         }
 
-        public Vector3 lossyScale => parentTransform != null ? Vector3.Scale(parentTransform.lossyScale, localSc) : localSc;
+        public Vector3 lossyScale => parentTransform != null ? Vector3.Scale(parentTransform.lossyScale, localScale) : localScale;
 
         public Vector3 eulerAngles
         {
@@ -62,16 +38,11 @@ namespace UnityEngine
 
         public Vector3 localEulerAngles
         {
-            get { return localRot.eulerAngles; }
-            set { localRot = Quaternion.Euler(value); }
+            get { return localRotation.eulerAngles; }
+            set { localRotation = Quaternion.Euler(value); }
         }
 
-        public Vector3 forward
-        {
-            get { return rotation * Vector3.forward; }
-            set { rotation = Quaternion.LookRotation(value); }
-        }
-
+        public Vector3 forward => rotation * Vector3.forward;
         public Vector3 right => rotation * Vector3.right;
         public Vector3 up => rotation * Vector3.up;
 
@@ -81,23 +52,11 @@ namespace UnityEngine
             set { SetParent(value, true); }
         }
 
-        public Transform root => parentTransform != null ? parentTransform.root : this;
-
         public int childCount => children.Count;
 
         public Transform GetChild(int index)
         {
             return children[index];
-        }
-
-        public Transform Find(string name)
-        {
-            return children.Find(c => c.name == name);
-        }
-
-        public int GetSiblingIndex()
-        {
-            return parentTransform != null ? parentTransform.children.IndexOf(this) : 0;
         }
 
         public void SetParent(Transform newParent)
@@ -118,7 +77,7 @@ namespace UnityEngine
                 position = pos;
                 rotation = rot;
                 Vector3 parentScale = newParent != null ? newParent.lossyScale : Vector3.one;
-                localSc = new Vector3(scale.x / parentScale.x, scale.y / parentScale.y, scale.z / parentScale.z);
+                localScale = new Vector3(scale.x / parentScale.x, scale.y / parentScale.y, scale.z / parentScale.z);
             }
         }
 
@@ -132,16 +91,6 @@ namespace UnityEngine
             Vector3 local = Quaternion.Inverse(rotation) * (point - position);
             Vector3 scale = lossyScale;
             return new Vector3(local.x / scale.x, local.y / scale.y, local.z / scale.z);
-        }
-
-        public Vector3 TransformDirection(Vector3 direction)
-        {
-            return rotation * direction;
-        }
-
-        public Vector3 InverseTransformDirection(Vector3 direction)
-        {
-            return Quaternion.Inverse(rotation) * direction;
         }
 
         public void LookAt(Transform target)
@@ -158,21 +107,10 @@ namespace UnityEngine
             }
         }
 
-        public void Rotate(Vector3 eulers, Space relativeTo = Space.Self)
+        // About the object's own axes.
+        public void Rotate(Vector3 eulers)
         {
-            if (relativeTo == Space.Self)
-            {
-                localRot = localRot * Quaternion.Euler(eulers);
-            }
-            else
-            {
-                rotation = Quaternion.Euler(eulers) * rotation;
-            }
-        }
-
-        public void Rotate(float x, float y, float z)
-        {
-            Rotate(new Vector3(x, y, z));
+            localRotation *= Quaternion.Euler(eulers);
         }
 
         public IEnumerator GetEnumerator()

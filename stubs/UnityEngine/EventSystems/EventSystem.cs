@@ -1,9 +1,9 @@
 // Stand-in for UnityEngine.EventSystems.EventSystem (Unity UI): the live instance and the selected object.
 namespace UnityEngine.EventSystems
 {
-    public class EventSystem : UIBehaviour
+    public class EventSystem : MonoBehaviour
     {
-        public static EventSystem current { get; set; }
+        public static EventSystem current { get; private set; }
 
         public GameObject currentSelectedGameObject { get; private set; }
 
@@ -17,15 +17,8 @@ namespace UnityEngine.EventSystems
             current = this;
         }
 
+        // The engine calls OnDisable before OnDestroy too.
         private void OnDisable()
-        {
-            if (ReferenceEquals(current, this))
-            {
-                current = null;
-            }
-        }
-
-        private void OnDestroy()
         {
             if (ReferenceEquals(current, this))
             {

@@ -14,19 +14,9 @@ namespace UnityEngine.Events
             listeners.Add(call);
         }
 
-        public void RemoveListener(UnityAction call)
-        {
-            listeners.Remove(call);
-        }
-
-        public void RemoveAllListeners()
-        {
-            listeners.Clear();
-        }
-
         public void Invoke()
         {
-            // A copy, so a listener may add or remove listeners while the event runs.
+            // A copy, so a listener may add listeners while the event runs.
             foreach (UnityAction call in listeners.ToArray())
             {
                 call();

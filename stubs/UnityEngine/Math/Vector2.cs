@@ -1,6 +1,5 @@
 // Stand-in for UnityEngine.Vector2 (Unity engine): a 2-D vector with the members the game uses.
 using System;
-using System.Globalization;
 
 namespace UnityEngine
 {
@@ -50,11 +49,6 @@ namespace UnityEngine
         public static implicit operator Vector2(Vector3 v)
         {
             return new Vector2(v.x, v.y);
-        }
-
-        public override string ToString()
-        {
-            return "(" + x.ToString("F2", CultureInfo.InvariantCulture) + ", " + y.ToString("F2", CultureInfo.InvariantCulture) + ")";
         }
     }
 }

@@ -3,7 +3,7 @@ using UnityEngine.UI;
 
 namespace TMPro
 {
-    public abstract class TMP_Text : MaskableGraphic
+    public abstract class TMP_Text : Graphic
     {
         public string text = "";
 

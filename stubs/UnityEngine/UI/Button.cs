@@ -5,6 +5,6 @@ namespace UnityEngine.UI
 {
     public class Button : Selectable
     {
-        public UnityEvent onClick { get; set; } = new UnityEvent();
+        public UnityEvent onClick { get; } = new UnityEvent();
     }
 }

@@ -1,9 +1,7 @@
 // Stand-in for UnityEngine.UI.ContentSizeFitter (Unity UI): a component to toggle; no layout is computed.
-using UnityEngine.EventSystems;
-
 namespace UnityEngine.UI
 {
-    public class ContentSizeFitter : UIBehaviour
+    public class ContentSizeFitter : MonoBehaviour
     {
     }
 }

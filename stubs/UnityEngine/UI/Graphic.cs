@@ -1,14 +1,8 @@
-// Stand-in for UnityEngine.UI.Graphic and MaskableGraphic (Unity UI): records the colour, draws nothing.
-using UnityEngine.EventSystems;
-
+// Stand-in for UnityEngine.UI.Graphic (Unity UI): records the colour, draws nothing.
 namespace UnityEngine.UI
 {
-    public abstract class Graphic : UIBehaviour
+    public abstract class Graphic : MonoBehaviour
     {
         public Color color = Color.white;
-    }
-
-    public abstract class MaskableGraphic : Graphic
-    {
     }
 }

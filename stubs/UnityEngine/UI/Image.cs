@@ -1,7 +1,7 @@
 // Stand-in for UnityEngine.UI.Image (Unity UI): a Graphic with nothing more.
 namespace UnityEngine.UI
 {
-    public class Image : MaskableGraphic
+    public class Image : Graphic
     {
     }
 }

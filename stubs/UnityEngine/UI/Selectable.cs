@@ -1,10 +1,8 @@
 // Stand-in for UnityEngine.UI.Selectable (Unity UI): holds its navigation links.
-using UnityEngine.EventSystems;
-
 namespace UnityEngine.UI
 {
-    public class Selectable : UIBehaviour
+    public class Selectable : MonoBehaviour
     {
-        public Navigation navigation = new Navigation { mode = Navigation.Mode.Automatic };
+        public Navigation navigation;
     }
 }
