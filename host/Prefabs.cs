@@ -113,6 +113,8 @@ static class Prefabs
         // The flag is child 0 of the sail's parent, the mast.
         SailController sail = Scenes.Child("SailRig", boat.transform).AddComponent<SailController>();
         sail.Mast = Scenes.Child("Mast", sail.transform, new Vector3(0, 1, 0.5f));
+        // src takes a mast yaw of 90 as neutral.
+        sail.Mast.transform.localEulerAngles = new Vector3(0, 90, 0);
         Scenes.Mesh(Scenes.Child("Flag", sail.Mast.transform, new Vector3(0, 7, 0)));
         sail.Sail = Scenes.Child("Sail", sail.Mast.transform, new Vector3(0, 3.5f, 0));
         Scenes.Mesh(sail.Sail);

@@ -58,9 +58,9 @@ public static class Scenes
 
         GameObject host = Ui("HostPanel", root.transform, false);
         Text("Title", host.transform, "Players per boat");
-        Button("2PlayerPerBoat", host.transform, "2 per boat", "2 hands on deck", () => bolt.HostGame(2));
-        Button("3PlayerPerBoat", host.transform, "3 per boat", "3 hands on deck", () => bolt.HostGame(3));
-        Button("4PlayerPerBoat", host.transform, "4 per boat", "4 hands on deck", () => bolt.HostGame(4));
+        Button("2PlayerPerBoat", host.transform, "2 per boat", "2 hands on deck", () => bolt.HostGame(2)).onClick.AddListener(menu.ActivateLoadingScreen);
+        Button("3PlayerPerBoat", host.transform, "3 per boat", "3 hands on deck", () => bolt.HostGame(3)).onClick.AddListener(menu.ActivateLoadingScreen);
+        Button("4PlayerPerBoat", host.transform, "4 per boat", "4 hands on deck", () => bolt.HostGame(4)).onClick.AddListener(menu.ActivateLoadingScreen);
         Button("Back", host.transform, "Back", "Back to Port", menu.ReturnToMainMenu);
 
         // The join panel is also the server list: the rows follow its back button (child 0).
@@ -130,8 +130,9 @@ public static class Scenes
             positions.positionUIs.Add(slot.gameObject);
         }
 
-        // Child 0 for clients, child 1 for the host (IngameMenuController.Start swaps them).
-        GameObject warmUp = Ui("WarmUpUI", canvas.transform);
+        // Child 0 for clients, child 1 for the host (IngameMenuController.Start swaps them); shown
+        // while MapState.WarmUp is set.
+        GameObject warmUp = Ui("WarmUpUI", canvas.transform, false);
         Text("WaitingForHost", warmUp.transform, "Warm-up: waiting for the captain to start the battle");
         Text("HostHint", warmUp.transform, "Warm-up: press Select + Start to start the battle", false);
         ingame.WarmUpUI = warmUp;

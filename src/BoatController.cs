@@ -58,11 +58,12 @@ public class BoatController : EntityBehaviour<IBoat>
 
         state.AddCallback("boatId", OnBoatIdChanged);
 
-        // Only the server seeds state; the harpoon starts attached so clients begin in the docked
-        // pose.
+        // Only the server seeds state; the harpoon starts attached and the sail furled so clients
+        // begin in the docked pose.
         if (NetworkManager.Instance.IsServer())
         {
             state.HarpuneAttached = true;
+            state.SailDown = true;
         }
 
         // Identity targets keep Update's lerps stable until the first state callback arrives.

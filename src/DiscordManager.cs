@@ -115,7 +115,7 @@ public class DiscordManager : Singleton<DiscordManager>
             Secrets =
                 {
                     Match = "test1",
-                    Join = "test2",
+                    Join = "Room of " + PlayerPrefs.GetString("username"),
                 }
         };
 
@@ -153,7 +153,7 @@ public class DiscordManager : Singleton<DiscordManager>
             Secrets =
                 {
                     Match = "test1",
-                    Join = "test2",
+                    Join = "Room of " + PlayerPrefs.GetString("username"),
                 }
         };
 

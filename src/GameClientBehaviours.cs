@@ -20,6 +20,7 @@ public class GameClientBehaviours : GlobalEventListener
     {
         // A restart puts the local player back in play and resets the camera and game-over menu.
         GameManager.Instance.LocalPlayer.SpectateMode = false;
+        GameManager.Instance.placing = -1;
 
         GameObject.Find("Camera").transform.position = new Vector3(0, 0, -13.2f);
         GameObject.Find("Canvas").GetComponent<IngameMenuController>().GameOverMenu.SetActive(false);

@@ -69,13 +69,14 @@ public class GameManager : Singleton<GameManager>
 
     public void Restart()
     {
-        placing = -1;
         foreach (KeyValuePair<int, BoltEntity> boat in Boats)
         {
             BoltNetwork.Destroy(boat.Value.gameObject);
         }
 
         Boats.Clear();
+        // Reset after the loop: the local boat's Detached sets placing.
+        placing = -1;
     }
 
     public void RemoveBoat(int boatId)

@@ -147,7 +147,7 @@ public class PaddleController : MonoBehaviour
 
         if (rotateUnderwater)
         {
-            paddles.transform.localRotation = currentRotation * Quaternion.Euler(0, 0, -(int)paddleSide * speed);
+            paddles.transform.localRotation = currentRotation * Quaternion.Euler(0, 0, (int)paddleSide * speed);
             // Overshoot past 40° is clamped, and above 180° it is taken as wraparound and left
             // alone.
             if (paddles.transform.localRotation.eulerAngles.z < 180)
@@ -161,7 +161,7 @@ public class PaddleController : MonoBehaviour
 
         if (rotateOverwater)
         {
-            paddles.transform.localRotation = currentRotation * Quaternion.Euler(0, 0, (int)paddleSide * speed);
+            paddles.transform.localRotation = currentRotation * Quaternion.Euler(0, 0, -(int)paddleSide * speed);
             // A raised oar that passes through 0 wraps to above 180, so it is snapped to exactly
             // 0.
             if (paddles.transform.localRotation.eulerAngles.z > 180)

@@ -9,6 +9,8 @@ public class PlayerController : Bolt.EntityBehaviour<IPlayer>
     private Camera camera;
     private InputManager inputManager;
     private PositionUI positionUI;
+    // The seat last requested in the current press, 0 when none.
+    private int sentPosition;
     public bool SpectateOnly { get; set; } = false;
     public override void Attached()
     {
@@ -105,13 +107,15 @@ public class PlayerController : Bolt.EntityBehaviour<IPlayer>
             // Update Position UI
             positionUI.UpdateSwitchPositionsUI(state.position, GameManager.Instance.GetPlayersByBoatId(state.boat));
 
-            // A value of 0 means no request; only a real seat change is sent.
-            if (nextPosition != 0)
+            // A value of 0 means no request; a held press is sent once, as the same wish again
+            // cancels it.
+            if (nextPosition != 0 && nextPosition != sentPosition)
             {
                 IPlayerCommandsInput input = PlayerCommands.Create();
                 input.PositionSwitch = nextPosition;
                 entity.QueueInput(input);
             }
+            sentPosition = nextPosition;
         }
         // Control boat normally
         else
@@ -130,6 +134,7 @@ public class PlayerController : Bolt.EntityBehaviour<IPlayer>
             input.LeftController = inputManager.LeftJoystick;
             input.RightController = inputManager.RightJoystick;
             entity.QueueInput(input);
+            sentPosition = 0;
         }
 
 

@@ -227,7 +227,7 @@ public class MenuTests
         World.Type("click Warm-up");
         Assert.Equal("Warm-up Phase", Discord.ActivityManager.Current.State);
         Assert.Equal(75, Discord.ActivityManager.Current.Party.Size.MaxSize);
-        Assert.NotNull(Discord.ActivityManager.Current.Secrets.Join);
+        Assert.Equal("Room of " + PlayerPrefs.GetString("username"), Discord.ActivityManager.Current.Secrets.Join);
 
         World.Type("click Back To Menu");
         Assert.Equal("In Menu", Discord.ActivityManager.Current.State);

@@ -10,6 +10,7 @@ using System.Threading;
 using Bolt;
 using TMPro;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
@@ -157,7 +158,10 @@ public class NetworkTests : IDisposable
     {
         Peer("Captain Hook", Hosting);
         World.Start();
-        World.Type("key Space", "key Space up", "click Host Game", "click 2PlayerPerBoat", "click Cancel", "wait 0.5");
+        World.Type("key Space", "key Space up", "click Host Game", "click 2PlayerPerBoat");
+        Assert.Equal("Cancel", EventSystem.current.currentSelectedGameObject.name);
+        World.Type("click Cancel", "wait 0.5");
+        Assert.Equal("2PlayerPerBoat", EventSystem.current.currentSelectedGameObject.name);
         Assert.False(GameObject.Find("LoadingScreen"));
         Assert.False(BoltNetwork.IsRunning);
         Assert.Equal("Menu", Engine.ActiveScene);
@@ -188,7 +192,8 @@ public class NetworkTests : IDisposable
 
         anne.Type(invite);
         Until(() => player("Anne Bonny"), "Anne's name");
-        mary.Type(invite);
+        // The party keeps offering the host's room after a join.
+        mary.Type("invite " + Discord.ActivityManager.Current.Secrets.Join);
         Until(() => player("Mary Read"), "Mary's name");
 
         Assert.Equal((0, 1), (player("Anne Bonny").state.boat, player("Anne Bonny").state.position));
@@ -220,13 +225,12 @@ public class NetworkTests : IDisposable
         World.Type("trigger right 0");
         Until(() => Resources.FindObjectsOfTypeAll<CannonBall>().Any(ball => ball && ball.entity.IsAttached && ball.state.boatId == 0), "the client's cannonball");
 
-        // The host aims the harpoon; at the sail it sets the sail (the third toggle shows it), turns the mast
+        // The host aims the harpoon; at the sail it sets the sail, turns the mast
         // and the rudder and drops anchor; then it quick-chats.
         host.Type("press RightShoulder", "press DPadRight", "wait 0.1", "release DPadRight", "release RightShoulder",
             "stick left 1 0", "wait 1", "stick left 0 0",
             "press RightShoulder", "press DPadUp", "wait 0.1", "release DPadUp", "release RightShoulder",
-            "press East", "wait 0.1", "release East", "wait 1.2", "press East", "wait 0.1", "release East",
-            "wait 1.2", "press East", "wait 0.1", "release East",
+            "press East", "wait 0.1", "release East",
             "trigger right 1", "wait 0.5", "trigger right 0",
             "stick right 1 0", "stick right 0.94 -0.34", "stick right 0.77 -0.64", "stick right 0.5 -0.87", "stick right 0 0",
             "trigger left 1", "trigger right 1", "wait 0.3", "trigger left 0", "trigger right 0",
@@ -269,6 +273,8 @@ public class NetworkTests : IDisposable
         Assert.Equal("Menu", Engine.ActiveScene);
         Invited("Captain Hook");
         Assert.Equal((0, (int)BoatPositionEnum.Cannon), (Local().state.boat, Local().state.position));
+        // Joined after warm-up ended, it shows no warm-up text.
+        Assert.False(GameObject.Find("Canvas").GetComponent<IngameMenuController>().WarmUpUI.activeSelf);
 
         host.Close();
         Until(() => Engine.ActiveScene == "Menu" && !BoltNetwork.IsRunning, "the menu after the host left");

@@ -61,6 +61,10 @@ public class PhysicsTests
         World.Type("stick left 1 0", "stick left 0 -1", "trigger left 0", "wait 1");
         Assert.True(Vector3.Dot(boat.position - start, boat.forward) > 1, "moved " + (boat.position - start));
         Assert.True(boat.eulerAngles.y > 273, "heading " + boat.eulerAngles.y);
+        // Raised, the oar rolls back; the right one dips the other way.
+        World.Type("trigger right 1", "wait 0.6");
+        Assert.Equal(0, oar.localEulerAngles.z, 1);
+        Assert.Equal(320, Boat.paddleController.RightPaddles.transform.localEulerAngles.z, 1);
     }
 
     // G4
@@ -194,7 +198,8 @@ public class PhysicsTests
         Transform boat = Boat.transform;
         // East sets the sail; with the mast turned away from the wind it does not drive.
         World.Type("press East", "release East", "trigger left 1", "wait 2", "trigger left 0");
-        Assert.True(sail.SailDown);
+        Assert.True(sail.SailDown && Boat.state.SailDown == false);
+        Assert.Equal(1, sail.Sail.transform.localScale.x);
         Assert.Equal(10, sail.Mast.transform.localEulerAngles.y, 1);
         float drift = Velocity(Boat).magnitude;
         World.Type("wait 1");
@@ -285,9 +290,10 @@ public class PhysicsTests
         BoatPositionManager seats = Boat.GetComponent<BoatPositionManager>();
         seats.PlayerWishesForPosition(mate, BoatPositionEnum.Paddle);
         Func<string[]> feed = () => GameObject.Find("MessageList").GetComponentsInChildren<TMP_Text>().Select(t => t.text).ToArray();
-        TakeSeat("South");
+        // Held over many steps, the press is one wish.
+        World.Type("press RightShoulder", "press South", "wait 0.5", "release South", "release RightShoulder");
         Assert.True(Me.state.position == 0 && Me.state.wish == (int)BoatPositionEnum.Paddle);
-        Assert.Contains(feed(), line => line.EndsWith(" wants to go from 0 to Paddle"));
+        Assert.Single(feed(), line => line.EndsWith(" wants to go from 0 to Paddle"));
         // The mate moves on to the cannon: the paddles go to the waiting wish.
         seats.PlayerWishesForPosition(mate, BoatPositionEnum.Cannon);
         World.Run(0.1f);
@@ -377,9 +383,9 @@ public class PhysicsTests
     {
         World.Host();
         TakeSeat("South");
-        World.Type("trigger left 1", "wait 0.6");
+        World.Type("trigger right 1", "wait 0.6");
         Assert.True(Boat.SoundContainer.GetComponents<AudioSource>().Skip(8).Take(10).Sum(s => s.PlayCount) > 0);
-        World.Type("trigger left 0", "wait 1");
+        World.Type("trigger right 0", "wait 1");
         // Headway is kept, sideways drift dies away (4% a step), and the spray follows the speed.
         Rigidbody body = Boat.GetComponent<Rigidbody>();
         ParticleSystem spray = Boat.GetComponentInChildren<BoatVFXHandler>().WaterSpray;
