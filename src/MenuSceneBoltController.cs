@@ -6,7 +6,6 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using UdpKit.Platform.Photon;
-using Photon.Realtime;
 using System;
 using Steamworks;
 

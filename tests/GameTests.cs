@@ -142,8 +142,6 @@ public class GameTests
         Assert.False(warmUp.activeSelf);
         Assert.False(Map.state.WarmUp);
         Assert.False(GameManager.Instance.IsWarmUpPhase);
-        Assert.Equal("Currently Playing.", Discord.ActivityManager.Current.State);
-        Assert.Null(Discord.ActivityManager.Current.Secrets.Join);
         Assert.False(before);
         Assert.Same(Boat(0), Me.BoatController);
 

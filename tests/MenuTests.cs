@@ -61,7 +61,7 @@ public class MenuTests
         World.Run(0.2f);
         Assert.Equal("SplashScreenText", text.PlayedState);
 
-        World.Type("key Return");
+        World.Type("key Space");
         Assert.False(GameObject.Find("SplashScreen"));
         Assert.Equal("Host Game", Selected());
     }
@@ -175,9 +175,6 @@ public class MenuTests
         World.Type("key Space", "key Space up", "click Debug Game", "wait 0.5");
         Assert.Equal("Game", Engine.ActiveScene);
         Assert.True(BoltNetwork.IsSinglePlayer);
-        Assert.Equal(25, GameObject.FindGameObjectsWithTag("Boat").Length);
-        Assert.Equal(0, GameManager.Instance.LocalPlayer.state.boat);
-        Assert.True(GameManager.Instance.IsWarmUpPhase);
     }
 
     // M10

@@ -284,7 +284,7 @@ public class PhysicsTests
         mate.state.username = "Mate";
         BoatPositionManager seats = Boat.GetComponent<BoatPositionManager>();
         seats.PlayerWishesForPosition(mate, BoatPositionEnum.Paddle);
-        Func<string[]> feed = () => GameObject.Find("MessageList").GetComponentsInChildren<TMP_Text>().Select(t => t.text).ToArray();
+        Func<string[]> feed = () => GameObject.Find("MessageList").transform.Cast<Transform>().Select(line => line.GetComponent<TMP_Text>().text).ToArray();
         TakeSeat("South");
         Assert.True(Me.state.position == 0 && Me.state.wish == (int)BoatPositionEnum.Paddle);
         Assert.Contains(feed(), line => line.EndsWith(" wants to go from 0 to Paddle"));
@@ -382,7 +382,7 @@ public class PhysicsTests
         World.Type("trigger left 0", "wait 1");
         // Headway is kept, sideways drift dies away (4% a step), and the spray follows the speed.
         Rigidbody body = Boat.GetComponent<Rigidbody>();
-        ParticleSystem spray = Boat.GetComponentInChildren<BoatVFXHandler>().WaterSpray;
+        ParticleSystem spray = Boat.gameObject.GetComponentInChildren<BoatVFXHandler>().WaterSpray;
         Assert.Equal(0, spray.velocityOverLifetime.speedModifierMultiplier);
         body.velocity = Boat.transform.forward;
         World.Run(1);

@@ -1,7 +1,8 @@
 using Bolt;
 
-// The prefabs the networking library can instantiate; the host registers each with BoltNetwork.RegisterPrefab.
-
+/// <summary>
+/// The prefabs the networking library can instantiate; the host registers each with BoltNetwork.RegisterPrefab.
+/// </summary>
 public static class BoltPrefabs
 {
     public static readonly PrefabId Player = new PrefabId(1);

@@ -1,5 +1,6 @@
-// The networked events, as the networking library would generate them, and the listener with one OnEvent per event.
-
+/// <summary>
+/// A networked event, as the networking library would generate it, like the events below.
+/// </summary>
 public class SendGameOverEvent : Bolt.Event
 {
     public int winnerBoatId { get; set; }
@@ -40,6 +41,9 @@ public class MessageEvent : Bolt.Event
 
 namespace Bolt
 {
+    /// <summary>
+    /// The listener, with one OnEvent per event.
+    /// </summary>
     public class GlobalEventListener : GlobalEventListenerBase
     {
         public virtual void OnEvent(SendGameOverEvent evnt)

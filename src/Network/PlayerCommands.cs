@@ -1,8 +1,9 @@
 using Bolt;
 using UnityEngine;
 
-// The player's command, as the networking library would generate it: the input a controller queues each step.
-
+/// <summary>
+/// The input of the player's command, as the networking library would generate it: what a controller queues each step.
+/// </summary>
 public interface IPlayerCommandsInput : INetworkCommandData
 {
     bool ButtonNorth { get; set; }

@@ -1,8 +1,9 @@
 using Bolt;
 using UnityEngine;
 
-// The networked states, as the networking library would generate them from the project's definitions.
-
+/// <summary>
+/// A networked state, as the networking library would generate it from the project's definitions, like the states below.
+/// </summary>
 public interface IBoat : IState
 {
     NetworkTransform Transform { get; }

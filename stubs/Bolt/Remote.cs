@@ -71,7 +71,7 @@ namespace Bolt
             byId.Clear();
         }
 
-        /// <summary>Listens on 127.0.0.1 at setting BOLT_PORT (default 27000), or the next free port of the 20 after it.</summary>
+        /// <summary>Listens on 127.0.0.1 at setting BOLT_PORT (default 27000), or the first free one of the next 19.</summary>
         internal static void Listen()
         {
             int first = int.TryParse(Environment.GetEnvironmentVariable("BOLT_PORT"), out int setting) ? setting : 27000;

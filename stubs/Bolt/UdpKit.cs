@@ -63,11 +63,3 @@ namespace UdpKit.Platform.Photon
         internal int Port { get; }
     }
 }
-
-namespace Photon.Realtime
-{
-    /// <summary>Nothing of Photon's realtime client is used; this declares its namespace for the project's using.</summary>
-    internal static class NamespaceMarker
-    {
-    }
-}

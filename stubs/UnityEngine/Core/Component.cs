@@ -19,27 +19,12 @@ namespace UnityEngine
         public bool CompareTag(string tag) => gameObject.CompareTag(tag);
         public T GetComponent<T>() => gameObject.GetComponent<T>();
         public T[] GetComponents<T>() => gameObject.GetComponents<T>();
-        public T GetComponentInChildren<T>() => gameObject.GetComponentInChildren<T>();
-        public T[] GetComponentsInChildren<T>() => gameObject.GetComponentsInChildren<T>();
         public T GetComponentInParent<T>() => gameObject.GetComponentInParent<T>();
     }
 
     public class Behaviour : Component
     {
-        private bool isEnabled = true;
-
-        public bool enabled
-        {
-            get { return isEnabled; }
-            set
-            {
-                if (isEnabled != value)
-                {
-                    isEnabled = value;
-                    Engine.EnabledChanged(this);
-                }
-            }
-        }
+        public bool enabled { get; set; } = true;
 
         public bool isActiveAndEnabled => enabled && gameObject.activeInHierarchy;
     }
@@ -88,7 +73,6 @@ namespace UnityEngine
         internal string methodName;
         internal float resumeAt;
         internal int frame;
-        internal Coroutine waitingFor;
         internal bool done;
     }
 }

@@ -224,10 +224,7 @@ namespace UnityEngine
                 if (!b.started)
                 {
                     b.started = true;
-                    if (Call(b, "Start") is IEnumerator routine)
-                    {
-                        StartCoroutine(b, routine);
-                    }
+                    Call(b, "Start");
                 }
             }
         }
@@ -305,14 +302,6 @@ namespace UnityEngine
             }
         }
 
-        internal static void EnabledChanged(Behaviour behaviour)
-        {
-            if (behaviour is MonoBehaviour b && b.awoken && b.gameObject.activeInHierarchy)
-            {
-                Call(b, b.enabled ? "OnEnable" : "OnDisable");
-            }
-        }
-
         internal static void Destroy(Object obj, float t)
         {
             if (obj)
@@ -346,13 +335,9 @@ namespace UnityEngine
             }
             else if (obj is Component component && !(component is Transform))
             {
-                if (component is MonoBehaviour b && b.awoken)
+                if (component is MonoBehaviour b && b.awoken && b.enabled && b.gameObject.activeInHierarchy)
                 {
-                    if (b.enabled && b.gameObject.activeInHierarchy)
-                    {
-                        Call(b, "OnDisable");
-                    }
-                    Call(b, "OnDestroy");
+                    Call(b, "OnDisable");
                 }
                 component.gameObject.components.Remove(component);
                 component.destroyed = true;
@@ -373,13 +358,9 @@ namespace UnityEngine
             }
             foreach (MonoBehaviour b in go.components.OfType<MonoBehaviour>().ToArray())
             {
-                if (b.awoken)
+                if (b.awoken && b.enabled && go.activeInHierarchy)
                 {
-                    if (b.enabled && go.activeInHierarchy)
-                    {
-                        Call(b, "OnDisable");
-                    }
-                    Call(b, "OnDestroy");
+                    Call(b, "OnDisable");
                 }
             }
             foreach (Component c in go.components)
@@ -460,21 +441,8 @@ namespace UnityEngine
                 c.done = true;
                 return;
             }
-            c.waitingFor = null;
-            c.resumeAt = 0;
             c.frame = Time.frameCount;
-            switch (c.routine.Current)
-            {
-                case WaitForSeconds wait:
-                    c.resumeAt = Time.time + wait.seconds;
-                    break;
-                case Coroutine other:
-                    c.waitingFor = other;
-                    break;
-                case IEnumerator nested:
-                    c.waitingFor = StartCoroutine(c.owner, nested);
-                    break;
-            }
+            c.resumeAt = c.routine.Current is WaitForSeconds wait ? Time.time + wait.seconds : 0;
         }
 
         static void RunCoroutines()
@@ -486,7 +454,7 @@ namespace UnityEngine
                     c.done = true;
                 }
                 // A coroutine goes on at the earliest in the frame after its last step.
-                if (c.done || c.frame == Time.frameCount || Time.time < c.resumeAt || (c.waitingFor != null && !c.waitingFor.done))
+                if (c.done || c.frame == Time.frameCount || Time.time < c.resumeAt)
                 {
                     continue;
                 }
@@ -662,16 +630,6 @@ namespace UnityEngine
                 for (int i = 0; i < array.Length; i++)
                 {
                     copy.SetValue(CloneValue(array.GetValue(i), map), i);
-                }
-                return copy;
-            }
-            if (value is IDictionary dictionary)
-            {
-                IDictionary copy = (IDictionary)Activator.CreateInstance(type);
-                map[value] = copy;
-                foreach (DictionaryEntry entry in dictionary)
-                {
-                    copy[CloneValue(entry.Key, map)] = CloneValue(entry.Value, map);
                 }
                 return copy;
             }

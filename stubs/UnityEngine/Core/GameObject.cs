@@ -111,20 +111,6 @@ namespace UnityEngine
             return default;
         }
 
-        public T[] GetComponentsInChildren<T>()
-        {
-            List<T> found = new List<T>();
-            if (activeInHierarchy)
-            {
-                found.AddRange(GetComponents<T>());
-                foreach (Transform child in transform.children)
-                {
-                    found.AddRange(child.gameObject.GetComponentsInChildren<T>());
-                }
-            }
-            return found.ToArray();
-        }
-
         public T GetComponentInParent<T>()
         {
             for (Transform t = transform; t != null; t = t.parent)

@@ -41,11 +41,6 @@ namespace UnityEngine
             return RuntimeHelpers.GetHashCode(this);
         }
 
-        public override string ToString()
-        {
-            return name + " (" + GetType().Name + ")";
-        }
-
         public static void Destroy(Object obj, float t = 0f)
         {
             Engine.Destroy(obj, t);

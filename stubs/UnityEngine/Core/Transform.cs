@@ -52,8 +52,6 @@ namespace UnityEngine
             set { SetParent(value, true); }
         }
 
-        public int childCount => children.Count;
-
         public Transform GetChild(int index)
         {
             return children[index];

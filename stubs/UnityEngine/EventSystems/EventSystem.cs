@@ -17,7 +17,7 @@ namespace UnityEngine.EventSystems
             current = this;
         }
 
-        // The engine calls OnDisable before OnDestroy too.
+        // The engine calls OnDisable on destroy too.
         private void OnDisable()
         {
             if (ReferenceEquals(current, this))

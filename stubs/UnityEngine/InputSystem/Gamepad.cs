@@ -3,7 +3,7 @@ namespace UnityEngine.InputSystem
 {
     public class Gamepad
     {
-        // The connected pad, or null; the host or a test sets it.
+        // The connected pad, or null (no pad); a test sets it.
         public static Gamepad current { get; set; }
 
         public float LowFrequencyMotorSpeed { get; private set; }
