@@ -289,7 +289,7 @@ public class PhysicsTests
         mate.state.username = "Mate";
         BoatPositionManager seats = Boat.GetComponent<BoatPositionManager>();
         seats.PlayerWishesForPosition(mate, BoatPositionEnum.Paddle);
-        Func<string[]> feed = () => GameObject.Find("MessageList").GetComponentsInChildren<TMP_Text>().Select(t => t.text).ToArray();
+        Func<string[]> feed = () => GameObject.Find("MessageList").transform.Cast<Transform>().Select(line => line.GetComponent<TMP_Text>().text).ToArray();
         // Held over many steps, the press is one wish.
         World.Type("press RightShoulder", "press South", "wait 0.5", "release South", "release RightShoulder");
         Assert.True(Me.state.position == 0 && Me.state.wish == (int)BoatPositionEnum.Paddle);
@@ -388,7 +388,7 @@ public class PhysicsTests
         World.Type("trigger right 0", "wait 1");
         // Headway is kept, sideways drift dies away (4% a step), and the spray follows the speed.
         Rigidbody body = Boat.GetComponent<Rigidbody>();
-        ParticleSystem spray = Boat.GetComponentInChildren<BoatVFXHandler>().WaterSpray;
+        ParticleSystem spray = Boat.gameObject.GetComponentInChildren<BoatVFXHandler>().WaterSpray;
         Assert.Equal(0, spray.velocityOverLifetime.speedModifierMultiplier);
         body.velocity = Boat.transform.forward;
         World.Run(1);
