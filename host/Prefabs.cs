@@ -1,9 +1,11 @@
-// The prefabs, built in code as templates (never live); the networked ones are registered with Bolt.
 using Bolt;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 
+/// <summary>
+/// The prefabs, built in code as templates (never live); the networked ones are registered with Bolt.
+/// </summary>
 static class Prefabs
 {
     public static GameObject ServerItem;

@@ -1,4 +1,3 @@
-// The Menu and Game scenes, built in code in place of the engine's scene files (art is blank).
 using System.Collections.Generic;
 using System.Reflection;
 using Bolt;
@@ -9,6 +8,9 @@ using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
+/// <summary>
+/// The Menu and Game scenes, built in code in place of the engine's scene files (art is blank).
+/// </summary>
 public static class Scenes
 {
     /// <summary>
