@@ -82,9 +82,8 @@ static class Prefabs
         boat.AddComponent<BoltEntity>();
         Rigidbody body = boat.AddComponent<Rigidbody>();
         body.mass = 200000;
-        body.useGravity = false;
-        // The water carries the boat: it keeps its height and stays level.
-        body.constraints = RigidbodyConstraints.FreezePositionY | RigidbodyConstraints.FreezeRotationX | RigidbodyConstraints.FreezeRotationZ;
+        // It falls onto the solid water (or off its edge) and stays level.
+        body.constraints = RigidbodyConstraints.FreezeRotationX | RigidbodyConstraints.FreezeRotationZ;
         boat.AddComponent<CapsuleCollider>().radius = 3;
         BoatController controller = boat.AddComponent<BoatController>();
         boat.AddComponent<BoatPositionManager>();
@@ -161,7 +160,11 @@ static class Prefabs
         Rigidbody harpoonBody = harpoon.AddComponent<Rigidbody>();
         harpoonBody.isKinematic = true;
         harpoon.AddComponent<ConstantForce>();
-        harpoon.AddComponent<HarpoonProjectile>().Boat = boat;
+        HarpoonProjectile projectile = harpoon.AddComponent<HarpoonProjectile>();
+        projectile.Boat = boat;
+        // Fast enough that a swap across the harpoon's reach ends before the boats, triggers while
+        // they pass each other, sink through the water.
+        projectile.PullSpeed = 25;
         Scenes.Audio(harpoon, 2);
         Scenes.Mesh(harpoon);
         Scenes.Sphere(harpoon, 0.3f, true);

@@ -175,9 +175,12 @@ public static class Scenes
         water.AddComponent<AudioSource>();
         Mesh(water);
         water.AddComponent<WaterStartup>();
+        // The solid water the boats rest on, at the height src levels them to (HarpoonProjectile); it
+        // scales with Water, so its edge is the sea's radius.
+        Child("SolidWater", water.transform, new Vector3(0, 0.6479483f, 0)).AddComponent<MeshCollider>();
 
-        // The surface as the top of a very large sphere (colliders are spheres), apart from the
-        // scaled water plane.
+        // The surface as the top of a very large sphere (trigger colliders are spheres), apart from
+        // the scaled water plane.
         GameObject surface = new GameObject("WaterCollider");
         surface.tag = "WaterCollider";
         surface.layer = 9;

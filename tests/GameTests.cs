@@ -42,7 +42,8 @@ public class GameTests
             BoatController boat = Boat(id);
             Vector3 position = boat.transform.position;
             float angle = 14 * id * Mathf.PI / 180;
-            Assert.True((position - new Vector3(Mathf.Cos(angle) * 160, 0.8f, Mathf.Sin(angle) * 160)).magnitude < 0.01f, "boat " + id + " at " + position);
+            // Set down at 0.8, it has settled on the water.
+            Assert.True((position - new Vector3(Mathf.Cos(angle) * 160, 0.6479483f, Mathf.Sin(angle) * 160)).magnitude < 0.01f, "boat " + id + " at " + position);
             Assert.True(Vector3.Dot(boat.transform.forward, -new Vector3(position.x, 0, position.z).normalized) > 0.999f, "boat " + id + " faces the centre");
             Skins skins = boat.GetComponent<Skins>();
             Assert.Same(skins.sailTextures[id % 4], boat.sail.Sail.GetComponent<MeshRenderer>().material.GetTexture("_BaseMap"));
@@ -172,11 +173,6 @@ public class GameTests
         Assert.InRange(zones.Length, 5, 50);
         Assert.All(zones, zone => Assert.True(zone.transform.position.magnitude < 122));
 
-        // At radius 40 or less only one zone may be active: no more spawn.
-        Map.state.Radius = 30;
-        World.Run(0.5f);
-        Assert.Equal(zones.Length, Resources.FindObjectsOfTypeAll<DeathZone>().Length);
-
         // A shark heads for the nearest boat.
         DeathZoneManager manager = GameObject.Find("DeathZoneManager").GetComponent<DeathZoneManager>();
         Vector3 start = Boat(3).transform.position * 1.04f;
@@ -206,22 +202,43 @@ public class GameTests
         World.Run(0.04f);
         Assert.True(!Boat(5) && !GameManager.Instance.Boats.ContainsKey(5));
         Assert.Equal("Ships Alive: 24 / 25", Text("ShipsAlive"));
+
+        // A shark just inside a boat rams it out past the edge: it falls and leaves the match.
+        BoatController rammed = Boat(8);
+        Shark ram = manager.CreateDeathZone(DeathZoneType.Shark, rammed.transform.position * 0.985f).GetComponent<Shark>();
+        World.Run(3);
+        Assert.True(!ram && !rammed && !GameManager.Instance.Boats.ContainsKey(8));
+        Assert.Equal("Ships Alive: 23 / 25", Text("ShipsAlive"));
+
+        // At radius 40 or less only one zone may be active: no more spawn.
+        zones = Resources.FindObjectsOfTypeAll<DeathZone>();
+        Map.state.Radius = 30;
+        World.Run(0.5f);
+        Assert.Empty(Resources.FindObjectsOfTypeAll<DeathZone>().Except(zones));
     }
 
     // G13
     [Fact]
-    public void SunkBoatsRespawnInWarmUpLaterLeaveAndTheLastOneEndsTheGame()
+    public void BoatsOffTheSeaRespawnInWarmUpLaterLeaveAndTheLastOneEndsTheGame()
     {
         World.Host(2);
-        Boat(3).transform.position = new Vector3(100, -6, 0);
-        World.Run(0.04f);
-        Vector3 respawn = Boat(3).transform.position;
-        Assert.True(respawn.y == 0.8f && Mathf.Abs(respawn.x) <= 10 && Mathf.Abs(respawn.z) <= 10, "respawned at " + respawn);
+        // In warm-up a boat pushed off the edge falls, and respawns near the middle.
+        Transform pushed = Boat(3).transform;
+        pushed.GetComponent<Rigidbody>().velocity = -pushed.forward * 30;
+        for (float t = 0; t < 4 && pushed.position.magnitude > 20; t += 0.02f)
+        {
+            World.Run(0.02f);
+        }
+        Assert.True(Mathf.Abs(pushed.position.x) <= 10 && Mathf.Abs(pushed.position.z) <= 10, "respawned at " + pushed.position);
         Assert.Equal(25, GameManager.Instance.Boats.Count);
+
+        // After it, the host's boat, left 170 out as the sea shrinks past it, falls and leaves.
         EndWarmUp();
-        Sink(new[] { 0 });
+        Boat(0).transform.position += new Vector3(10, 0, 0);
+        Map.state.Radius = 170.5f;
+        World.Run(2);
         Assert.Null(Boat(0));
-        Assert.Equal(24, GameManager.Instance.Boats.Count);
+        Assert.Equal("Ships Alive: 24 / 25", Text("ShipsAlive"));
         Assert.True(Me.SpectateMode);
         Assert.Equal(25, GameManager.Instance.placing);
 
@@ -232,11 +249,13 @@ public class GameTests
         Assert.InRange(before.x - camera.position.x, 14.9f, 15.7f);
         Assert.Equal(53.352f, camera.eulerAngles.x, 2);
 
-        // One boat left: game over, with the host's options and the rank.
+        // The sea closes in to 20: the rest fall together, and the game is over (at one boat left or
+        // none), with the host's options and the rank.
         GameObject gameOver = Canvas.GetComponent<IngameMenuController>().GameOverMenu;
         Assert.False(gameOver.activeSelf);
-        Sink(GameManager.Instance.Boats.Keys.Where(id => id != 7));
-        Assert.Equal(new[] { 7 }, GameManager.Instance.Boats.Keys);
+        Map.state.Radius = 20;
+        World.Run(2);
+        Assert.Empty(GameManager.Instance.Boats);
         Assert.True(gameOver.activeSelf);
         Assert.True(gameOver.transform.GetChild(0).gameObject.activeSelf && !gameOver.transform.GetChild(1).gameObject.activeSelf);
         Assert.Equal("The Game is Over\n You finished on rank 25!", gameOver.transform.GetChild(3).GetComponent<TMP_Text>().text);

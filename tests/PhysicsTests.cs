@@ -182,6 +182,8 @@ public class PhysicsTests
         Assert.True(Flat(Boat.transform.position - barrelStart) < 1.5f, "boat at " + Boat.transform.position);
         Assert.True(Flat(barrel.position - boatStart) < 1.5f, "barrel at " + barrel.position);
         Assert.True(Boat.state.HarpuneAttached && !Boat.GetComponent<Collider>().isTrigger);
+        // Having passed through the water as a trigger, it is afloat again.
+        Assert.Equal(0.6479483f, Boat.transform.position.y);
     }
 
     // G7

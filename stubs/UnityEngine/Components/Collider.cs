@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Collider, SphereCollider, CapsuleCollider and Collision (Unity engine): shapes and contact data only.
+// Stand-in for UnityEngine.Collider, SphereCollider, CapsuleCollider, MeshCollider and Collision (Unity engine): shapes and contact data only.
 namespace UnityEngine
 {
     public class Collider : Component
@@ -14,6 +14,14 @@ namespace UnityEngine
     public class CapsuleCollider : Collider
     {
         public float radius = 0.5f;
+    }
+
+    /// <summary>
+    /// Only the round water's: a flat disc 20 wide through its object's position, scaled with the
+    /// object (MapState scales the water to the sea's radius). Physics rests bodies on it.
+    /// </summary>
+    public class MeshCollider : Collider
+    {
     }
 
     /// <summary>What OnCollisionEnter receives: the other object.</summary>

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's physics step: moves Rigidbodies and sends trigger and collision messages between sphere colliders.
+// Stand-in for the Unity engine's physics step: moves Rigidbodies, rests them on the flat water and sends trigger and collision messages between sphere colliders.
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
@@ -22,6 +22,8 @@ namespace UnityEngine
         static readonly List<Rigidbody> bodies = new List<Rigidbody>();
         static readonly List<Rigidbody2D> bodies2D = new List<Rigidbody2D>();
         static readonly List<Collider> colliders = new List<Collider>();
+        // The static, solid water discs that hold bodies up.
+        static readonly List<MeshCollider> grounds = new List<MeshCollider>();
         static readonly List<Shape> shapes = new List<Shape>();
         static readonly List<(Collider, Collider)> enters = new List<(Collider, Collider)>();
         // Pairs overlapping at this step and at the step before.
@@ -37,6 +39,7 @@ namespace UnityEngine
             bodies.Clear();
             bodies2D.Clear();
             colliders.Clear();
+            grounds.Clear();
             foreach (GameObject go in Engine.Live)
             {
                 if (go.destroyed || !go.activeInHierarchy)
@@ -52,6 +55,13 @@ namespace UnityEngine
                     if (c is Rigidbody body)
                     {
                         bodies.Add(body);
+                    }
+                    else if (c is MeshCollider ground)
+                    {
+                        if (!ground.isTrigger && !ground.GetComponentInParent<Rigidbody>())
+                        {
+                            grounds.Add(ground);
+                        }
                     }
                     else if (c is Collider collider)
                     {
@@ -97,18 +107,29 @@ namespace UnityEngine
             {
                 velocity.y += Gravity * dt;
             }
-            if ((body.constraints & RigidbodyConstraints.FreezePositionY) != 0)
+            Vector3 position = t.position + velocity * dt;
+            Collider own = body.GetComponent<Collider>();
+            if (velocity.y < 0 && own && !own.isTrigger)
             {
-                velocity.y = 0;
+                foreach (MeshCollider ground in grounds)
+                {
+                    // The body's centre, over the disc, comes down through its level: it rests there.
+                    Vector3 centre = ground.transform.position, scale = ground.transform.lossyScale;
+                    float x = (position.x - centre.x) / (10 * scale.x), z = (position.z - centre.z) / (10 * scale.z);
+                    if (x * x + z * z < 1 && t.position.y >= centre.y && position.y < centre.y)
+                    {
+                        position.y = centre.y;
+                        velocity.y = 0;
+                    }
+                }
             }
             body.velocity = velocity;
-            t.position += velocity * dt;
+            t.position = position;
 
             Vector3 spin = body.angularVelocity;
             if (torque != Vector3.zero)
             {
                 // A solid sphere's inertia, 0.4·m·r², with the body's own collider (or r = 1).
-                Collider own = body.GetComponent<Collider>();
                 double r = own ? Radius(own) : 1;
                 spin += torque * (float)(dt / (0.4 * body.mass * r * r));
             }
@@ -171,7 +192,8 @@ namespace UnityEngine
                     double dy = (double)a.Centre.y - b.Centre.y;
                     double dz = (double)a.Centre.z - b.Centre.z;
                     double reach = a.Radius + b.Radius;
-                    if (dx * dx + dy * dy + dz * dz >= reach * reach)
+                    // Written so that a position not a number overlaps nothing.
+                    if (!(dx * dx + dy * dy + dz * dz < reach * reach))
                     {
                         continue;
                     }

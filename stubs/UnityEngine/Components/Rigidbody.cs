@@ -9,7 +9,6 @@ namespace UnityEngine
     [System.Flags]
     public enum RigidbodyConstraints
     {
-        FreezePositionY = 4,
         FreezeRotationX = 16,
         FreezeRotationZ = 64
     }
@@ -17,7 +16,7 @@ namespace UnityEngine
     public class Rigidbody : Component
     {
         public float mass = 1;
-        // The host holds its boats at the water line with these: the water carries them.
+        // The host keeps its boats level with these.
         public RigidbodyConstraints constraints;
         public bool useGravity = true;
         public bool isKinematic;
