@@ -230,8 +230,20 @@ public class GameTests
         Assert.True(Mathf.Abs(pushed.position.x) <= 10 && Mathf.Abs(pushed.position.z) <= 10, "respawned at " + pushed.position);
         Assert.Equal(25, GameManager.Instance.Boats.Count);
 
-        // After it, the host's boat, left 170 out as the sea shrinks past it, falls and leaves.
+        // After it (warm-up's end restarts the round), the sea closes in to 20 round the host's boat: the
+        // others fall and leave, and the last one afloat has won, with the host's options.
         EndWarmUp();
+        GameObject gameOver = Canvas.GetComponent<IngameMenuController>().GameOverMenu;
+        Boat(0).transform.position = new Vector3(0, Boat(0).transform.position.y, 0);
+        Map.state.Radius = 20;
+        World.Run(2);
+        Assert.Equal(new[] { 0 }, GameManager.Instance.Boats.Keys);
+        Assert.True(gameOver.activeSelf);
+        Assert.True(gameOver.transform.GetChild(0).gameObject.activeSelf && !gameOver.transform.GetChild(1).gameObject.activeSelf);
+        Assert.Equal("The Game is Over\n You finished on rank 1!", gameOver.transform.GetChild(3).GetComponent<TMP_Text>().text);
+
+        // In the next round the host's boat, left 170 out as the sea shrinks past it, falls and leaves.
+        World.Type("click Restart");
         Boat(0).transform.position += new Vector3(10, 0, 0);
         Map.state.Radius = 170.5f;
         World.Run(2);
@@ -246,17 +258,6 @@ public class GameTests
         World.Type("stick left -1 0", "wait 1", "stick left 0 0");
         Assert.InRange(before.x - camera.position.x, 14.9f, 15.7f);
         Assert.Equal(53.352f, camera.eulerAngles.x, 2);
-
-        // The sea closes in to 20: the rest fall together, and the game is over (at one boat left or
-        // none), with the host's options and the rank.
-        GameObject gameOver = Canvas.GetComponent<IngameMenuController>().GameOverMenu;
-        Assert.False(gameOver.activeSelf);
-        Map.state.Radius = 20;
-        World.Run(2);
-        Assert.Empty(GameManager.Instance.Boats);
-        Assert.True(gameOver.activeSelf);
-        Assert.True(gameOver.transform.GetChild(0).gameObject.activeSelf && !gameOver.transform.GetChild(1).gameObject.activeSelf);
-        Assert.Equal("The Game is Over\n You finished on rank 25!", gameOver.transform.GetChild(3).GetComponent<TMP_Text>().text);
     }
 
     class RestartListener : Bolt.GlobalEventListener

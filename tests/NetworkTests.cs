@@ -266,6 +266,7 @@ public class NetworkTests : IDisposable
         host.Type("press Select", "press Start", "wait 0.1", "release Start", "release Select");
         Until(() => !gameOver.activeSelf, "the restart");
         Assert.False(Local().SpectateMode);
+        Assert.Equal(-1, GameManager.Instance.placing);
         Assert.Equal(new Vector3(0, 0, -13.2f), GameObject.Find("Camera").transform.position);
 
         // Leaving and joining again gives the first joiner's seat: the host dropped the leaver.
