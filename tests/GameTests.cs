@@ -12,8 +12,6 @@ public class GameTests
     static PlayerController Me => GameManager.Instance.LocalPlayer;
     static GameObject Canvas => GameObject.Find("Canvas");
     static BoatController Boat(int id) => GameManager.Instance.GetBoatById(id);
-    // The chat feed's lines, oldest first.
-    static List<string> Feed() => Canvas.transform.GetChild(0).Cast<Transform>().Select(line => line.GetComponent<TMP_Text>().text).ToList();
     static string Text(string name) => GameObject.Find(name).GetComponent<TMP_Text>().text;
 
     // Boats below -5 count as sunk on the next step.
@@ -24,11 +22,6 @@ public class GameTests
             Boat(id).transform.position = new Vector3(0, -6, 0);
         }
         World.Run(0.04f);
-    }
-
-    static void EndWarmUp()
-    {
-        World.Type("press Select", "press Start", "release Start", "release Select");
     }
 
     // G1
@@ -74,7 +67,7 @@ public class GameTests
         World.Type("press RightShoulder", "press North", "wait 0.1");
         Assert.True(panel.activeSelf);
         Assert.Equal((int)BoatPositionEnum.Cannon, Me.state.position);
-        Assert.Contains(Feed(), line => line.Contains(Me.state.username) && line.EndsWith(" changed from 0 to Cannon"));
+        Assert.Contains(World.Feed(), line => line.Contains(Me.state.username) && line.EndsWith(" changed from 0 to Cannon"));
         TMP_Text cannon = panel.transform.GetChild(0).GetComponent<TMP_Text>();
         Assert.Equal(Me.state.username, cannon.transform.GetChild(0).GetComponent<TMP_Text>().text);
         Assert.Equal((Color)new Color32(0, 255, 0, 255), cannon.color);
@@ -89,12 +82,12 @@ public class GameTests
         World.Host(2);
         string name = Me.state.username;
         World.Type("press DPadRight", "release DPadRight", "press DPadDown", "release DPadDown");
-        string line = Feed().Last();
+        string line = World.Feed().Last();
         Assert.Equal("<#ff0000>" + name + ":</color><#000000>Bring a Spring Upon ‘er</color>", line);
         World.Run(4.5f);
-        Assert.Contains(line, Feed());
+        Assert.Contains(line, World.Feed());
         World.Run(0.6f);
-        Assert.DoesNotContain(line, Feed());
+        Assert.DoesNotContain(line, World.Feed());
     }
 
     // G10
@@ -139,7 +132,7 @@ public class GameTests
         BoatController before = Boat(0);
         GameObject warmUp = Canvas.GetComponent<IngameMenuController>().WarmUpUI;
         Assert.True(warmUp.activeSelf);
-        EndWarmUp();
+        World.EndWarmUp();
         Assert.False(warmUp.activeSelf);
         Assert.False(Map.state.WarmUp);
         Assert.False(GameManager.Instance.IsWarmUpPhase);
@@ -165,7 +158,7 @@ public class GameTests
         World.Host(2);
         World.Run(0.5f);
         Assert.Empty(Resources.FindObjectsOfTypeAll<DeathZone>());
-        EndWarmUp();
+        World.EndWarmUp();
         World.Run(1);
         DeathZone[] zones = Resources.FindObjectsOfTypeAll<DeathZone>();
         Assert.InRange(zones.Length, 5, 50);
@@ -223,16 +216,13 @@ public class GameTests
         // In warm-up a boat pushed off the edge falls, and respawns near the middle.
         Transform pushed = Boat(3).transform;
         pushed.GetComponent<Rigidbody>().velocity = -pushed.forward * 30;
-        for (float t = 0; t < 4 && pushed.position.magnitude > 20; t += 0.02f)
-        {
-            World.Run(0.02f);
-        }
+        World.RunUntil(() => pushed.position.magnitude <= 20, 4);
         Assert.True(Mathf.Abs(pushed.position.x) <= 10 && Mathf.Abs(pushed.position.z) <= 10, "respawned at " + pushed.position);
         Assert.Equal(25, GameManager.Instance.Boats.Count);
 
         // After it (warm-up's end restarts the round), the sea closes in to 20 round the host's boat: the
         // others fall and leave, and the last one afloat has won, with the host's options.
-        EndWarmUp();
+        World.EndWarmUp();
         GameObject gameOver = Canvas.GetComponent<IngameMenuController>().GameOverMenu;
         Boat(0).transform.position = new Vector3(0, Boat(0).transform.position.y, 0);
         Map.state.Radius = 20;
@@ -286,7 +276,7 @@ public class GameTests
         Assert.False(menu.IngameMenu.activeSelf);
 
         // After game over, Start opens no menu; the host restarts the round.
-        EndWarmUp();
+        World.EndWarmUp();
         Sink(Enumerable.Range(0, 24));
         Assert.True(menu.GameOverMenu.activeSelf);
         BoatController survivor = Boat(24);

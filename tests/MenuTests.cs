@@ -84,7 +84,8 @@ public class MenuTests
         Assert.Equal(stored, Label("Username"));
 
         // "New Name" draws again (ten draws of 720 names cannot all repeat the first).
-        World.Type("key Space", "key Space up", "click Settings");
+        World.SkipSplash();
+        World.Type("click Settings");
         List<string> drawn = new List<string>();
         for (int i = 0; i < 10; i++)
         {
@@ -101,7 +102,8 @@ public class MenuTests
     public void LanguageSwitchRelabelsEveryButtonOnHiddenPanelsToo()
     {
         World.Start();
-        World.Type("key Space", "key Space up", "click Settings", "click Pirate");
+        World.SkipSplash();
+        World.Type("click Settings", "click Pirate");
         UIButton[] buttons = Resources.FindObjectsOfTypeAll<UIButton>();
         Assert.Contains(buttons, b => !b.gameObject.activeInHierarchy);
         Assert.All(buttons, b => Assert.Equal(b.PirateLanguage, b.Text.text));
@@ -116,7 +118,7 @@ public class MenuTests
     public void PanelsOpenOnTheirFirstItemAndBackReselectsTheMainItem()
     {
         World.Start();
-        World.Type("key Space", "key Space up");
+        World.SkipSplash();
         foreach ((string item, string panel, string first) in new[] { ("Host Game", "HostPanel", "2PlayerPerBoat"), ("Join Game", "JoinPanel", "Back"), ("Settings", "SettingsPanel", "Pirate") })
         {
             World.Type("click " + item);
@@ -145,7 +147,8 @@ public class MenuTests
         try
         {
             World.Start();
-            World.Type("key Space", "key Space up", "click Host Game");
+            World.SkipSplash();
+            World.Type("click Host Game");
             Commands.Apply("click 4PlayerPerBoat");
             Assert.Equal(4, PlayerPrefs.GetInt("PlayersOnBoat"));
             Assert.True(GameObject.Find("LoadingScreen"));
@@ -172,7 +175,8 @@ public class MenuTests
     public void DebugGameStartsASinglePlayerRound()
     {
         World.Start();
-        World.Type("key Space", "key Space up", "click Debug Game", "wait 0.5");
+        World.SkipSplash();
+        World.Type("click Debug Game", "wait 0.5");
         Assert.Equal("Game", Engine.ActiveScene);
         Assert.True(BoltNetwork.IsSinglePlayer);
     }
@@ -182,7 +186,7 @@ public class MenuTests
     public void QuitButtonAndEscapeQuitAndDiscordOpensTheInvite()
     {
         World.Start();
-        World.Type("key Space", "key Space up");
+        World.SkipSplash();
         int quits = 0;
         Action counted = () => quits++;
         Application.quitting += counted;
@@ -207,14 +211,15 @@ public class MenuTests
         World.Start();
         Assert.Equal("In Menu", Discord.ActivityManager.Current.State);
 
-        World.Type("key Space", "key Space up", "click Host Game", "click 3PlayerPerBoat", "wait 0.5");
+        World.SkipSplash();
+        World.Type("click Host Game", "click 3PlayerPerBoat", "wait 0.5");
         Discord.Activity party = Discord.ActivityManager.Current;
         Assert.Equal("Warm-up Phase", party.State);
         Assert.Equal(75, party.Party.Size.MaxSize);
         Assert.Equal("Room of " + PlayerPrefs.GetString("username"), party.Secrets.Join);
 
         // The host's Select + Start ends warm-up: the party no longer offers a join.
-        World.Type("press Select", "press Start", "release Start", "release Select");
+        World.EndWarmUp();
         Assert.False(GameManager.Instance.IsWarmUpPhase);
         Assert.Equal("Currently Playing.", Discord.ActivityManager.Current.State);
         Assert.Null(Discord.ActivityManager.Current.Secrets.Join);
@@ -251,7 +256,7 @@ public class MenuTests
     public void HoldingTabShowsTheControlsHintAndAnyFrameUpHidesIt()
     {
         World.Start();
-        World.Type("key Space", "key Space up");
+        World.SkipSplash();
         GameObject hint = Any("ControlsHint");
         Assert.False(hint.activeSelf);
 

@@ -112,7 +112,8 @@ public class NetworkTests : IDisposable
     {
         Peer("Captain Hook", Hosting);
         World.Start();
-        World.Type("key Space", "key Space up", "click Join Game");
+        World.SkipSplash();
+        World.Type("click Join Game");
         Until(() => Rows().Length == 1, "the hosted game's row");
 
         // A second open game: the first one's session published again under another host name.
@@ -143,7 +144,8 @@ public class NetworkTests : IDisposable
     {
         Peer("Captain Hook", Hosting);
         World.Start();
-        World.Type("key Space", "key Space up", "invite Room of Captain Hook");
+        World.SkipSplash();
+        World.Type("invite Room of Captain Hook");
         Assert.True(GameObject.Find("LoadingScreen"));
 
         bool listed = false;
@@ -158,7 +160,8 @@ public class NetworkTests : IDisposable
     {
         Peer("Captain Hook", Hosting);
         World.Start();
-        World.Type("key Space", "key Space up", "click Host Game", "click 2PlayerPerBoat");
+        World.SkipSplash();
+        World.Type("click Host Game", "click 2PlayerPerBoat");
         Assert.Equal("Cancel", EventSystem.current.currentSelectedGameObject.name);
         World.Type("click Cancel", "wait 0.5");
         Assert.Equal("2PlayerPerBoat", EventSystem.current.currentSelectedGameObject.name);

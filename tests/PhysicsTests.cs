@@ -33,15 +33,6 @@ public class PhysicsTests
         Boat.transform.rotation = Quaternion.LookRotation(new Vector3(forward.x, 0, forward.z));
     }
 
-    static bool RunUntil(Func<bool> condition, float seconds)
-    {
-        for (float t = 0; t < seconds && !condition(); t += 0.02f)
-        {
-            World.Run(0.02f);
-        }
-        return condition();
-    }
-
     // G3
     [Fact]
     public void PaddleSweepsWithTheOarDownDriveThatSide()
@@ -80,7 +71,7 @@ public class PhysicsTests
         Assert.Equal(1.3f, cannon.UIMarker.transform.localScale.x, 2);
         Assert.Equal(new Color(0.8f, 0.8f, 1f), cannon.UIMarker.GetComponent<SpriteRenderer>().color);
         Assert.Empty(Shots());
-        Assert.True(RunUntil(() => Shots().Any(), 1.5f));
+        Assert.True(World.RunUntil(() => Shots().Any(), 1.5f));
         Assert.True(Shots()[0].Mode == CannonBallMode.MegaPush && Shots()[0].Scale == 1.5f);
         Assert.True(Vector3.Dot(Velocity(Boat), -cannon.transform.forward) > 5, "recoil " + Velocity(Boat));
         // Holding on, or letting go after it, fires nothing more.
@@ -109,23 +100,23 @@ public class PhysicsTests
         Place(target.transform.position + side * 12, -side);
         // A short charge fires a regular ball on release, with muzzle fire and trail from the pool.
         World.Type("trigger right 1", "wait 0.3", "trigger right 0");
-        Assert.True(RunUntil(() => Shots().Any(), 0.2f));
+        Assert.True(World.RunUntil(() => Shots().Any(), 0.2f));
         CannonBall ball = Shots()[0];
         Assert.Equal(CannonBallMode.Regular, ball.Mode);
         Assert.True(ball.MuzzleFire.activeSelf && ball.MuzzleFire.name.StartsWith("0_") && ball.Train.transform.parent == ball.transform);
         // It hits the boat alongside, pushes it away and is gone.
         float before = Vector3.Dot(Velocity(target), -side);
-        Assert.True(RunUntil(() => !ball, 0.5f));
+        Assert.True(World.RunUntil(() => !ball, 0.5f));
         World.Run(0.02f);
         Assert.True(Vector3.Dot(Velocity(target), -side) - before > 3, "pushed to " + Velocity(target));
         // Fired out over the water, a ball splashes down and goes when its time is up.
         World.Type("stick right 1 0", "wait 1.2", "stick right 0 0", "trigger right 1", "wait 0.3", "trigger right 0", "wait 0.1");
         ball = Shots()[0];
         GameObject[] splashes = Resources.FindObjectsOfTypeAll<ParticleSystem>().Select(p => p.gameObject).Where(o => o.name.StartsWith("2_")).ToArray();
-        Assert.True(RunUntil(() => splashes.Any(o => o.activeSelf), 1));
+        Assert.True(World.RunUntil(() => splashes.Any(o => o.activeSelf), 1));
         Assert.True(ball.Train.GetComponent<ParticleSystem>().isStopped);
         World.Type("wait 0.5");
-        Assert.True(ball && RunUntil(() => !ball, 1));
+        Assert.True(ball && World.RunUntil(() => !ball, 1));
     }
 
     // G4, G5
@@ -146,7 +137,7 @@ public class PhysicsTests
         Assert.True(Boat.state.ShieldActive);
         // The left broadside meets it: one ball flies back, and the shield stays down for its cooldown.
         World.Type("press West", "release West");
-        Assert.True(RunUntil(() => Broadside().Any(b => Vector3.Dot(Velocity(b), Boat.transform.right) > 10), 0.1f));
+        Assert.True(World.RunUntil(() => Broadside().Any(b => Vector3.Dot(Velocity(b), Boat.transform.right) > 10), 0.1f));
         World.Type("wait 4.2");
         Assert.False(Boat.state.ShieldActive);
         World.Type("wait 0.5");
@@ -291,17 +282,16 @@ public class PhysicsTests
         mate.state.username = "Mate";
         BoatPositionManager seats = Boat.GetComponent<BoatPositionManager>();
         seats.PlayerWishesForPosition(mate, BoatPositionEnum.Paddle);
-        Func<string[]> feed = () => GameObject.Find("MessageList").transform.Cast<Transform>().Select(line => line.GetComponent<TMP_Text>().text).ToArray();
         // Held over many steps, the press is one wish.
         World.Type("press RightShoulder", "press South", "wait 0.5", "release South", "release RightShoulder");
         Assert.True(Me.state.position == 0 && Me.state.wish == (int)BoatPositionEnum.Paddle);
-        Assert.Single(feed(), line => line.EndsWith(" wants to go from 0 to Paddle"));
+        Assert.Single(World.Feed(), line => line.EndsWith(" wants to go from 0 to Paddle"));
         // The mate moves on to the cannon: the paddles go to the waiting wish.
         seats.PlayerWishesForPosition(mate, BoatPositionEnum.Cannon);
         World.Run(0.1f);
         Assert.True(Me.state.position == (int)BoatPositionEnum.Paddle && Me.state.wish == 0);
         Assert.Same(Me, seats.GetPlayerFromPosition(BoatPositionEnum.Paddle));
-        Assert.Contains(feed(), line => line.EndsWith(" changed from 0 to Paddle"));
+        Assert.Contains(World.Feed(), line => line.EndsWith(" changed from 0 to Paddle"));
     }
 
     // G11
@@ -316,7 +306,7 @@ public class PhysicsTests
         Assert.True(corner.GetComponent<OceanTileFallOffHandler>() && !edge.GetComponent<OceanTileFallOffHandler>());
         Assert.True(corner.leftNeighbour.waterFallRight.activeSelf && !middle.waterFallRight.activeSelf);
         // After warm-up the sea shrinks past the island within a second: it falls, and goes 5 s later.
-        World.Type("press Select", "press Start", "release Start", "release Select");
+        World.EndWarmUp();
         GameObject.Find("Water").GetComponent<MapState>().state.Radius = island.transform.position.magnitude + 1;
         World.Run(0.5f);
         Assert.Null(island.GetComponent<Rigidbody>());
@@ -346,7 +336,7 @@ public class PhysicsTests
         pool.ThisDeathZone.Remove();
         // A shark just ahead swims at the boat and rams it backwards.
         Shark shark = zones.CreateDeathZone(DeathZoneType.Shark, boat.position + boat.forward * 3).GetComponent<Shark>();
-        Assert.True(RunUntil(() => !shark, 2));
+        Assert.True(World.RunUntil(() => !shark, 2));
         World.Run(0.02f);
         Assert.True(Vector3.Dot(Velocity(Boat), boat.forward) < -50, "velocity " + Velocity(Boat));
     }

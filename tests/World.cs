@@ -1,5 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using TMPro;
 using UnityEngine;
 using Xunit;
 
@@ -12,14 +15,12 @@ using Xunit;
 static class World
 {
     static bool registered;
+    static string prefs;
 
     public static void Load(Action build)
     {
-        Bolt.BoltNetwork.Shutdown();
-        PlayerPrefs.Path = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid() + ".txt");
         Engine.RegisterScene("Test", build);
-        Engine.LoadScene("Test");
-        Engine.Frame(0.02f);
+        Open("Test");
     }
 
     /// <summary>
@@ -32,9 +33,20 @@ static class World
             Scenes.Register();
             registered = true;
         }
+        Open("Menu");
+    }
+
+    // Loads the scene with the network down and fresh PlayerPrefs; the last test's file is deleted.
+    static void Open(string scene)
+    {
         Bolt.BoltNetwork.Shutdown();
-        PlayerPrefs.Path = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid() + ".txt");
-        Engine.LoadScene("Menu");
+        if (prefs != null)
+        {
+            File.Delete(prefs);
+        }
+        prefs = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid() + ".txt");
+        PlayerPrefs.Path = prefs;
+        Engine.LoadScene(scene);
         Engine.Frame(0.02f);
     }
 
@@ -58,11 +70,45 @@ static class World
     }
 
     /// <summary>
+    /// Runs frames until the condition holds, for at most the seconds given; returns the condition.
+    /// </summary>
+    public static bool RunUntil(Func<bool> condition, float seconds)
+    {
+        for (float t = 0; t < seconds && !condition(); t += 0.02f)
+        {
+            Run(0.02f);
+        }
+        return condition();
+    }
+
+    public static void SkipSplash()
+    {
+        Type("key Space", "key Space up");
+    }
+
+    /// <summary>
     /// Hosts a round from the Menu, with the given players per boat.
     /// </summary>
     public static void Host(int perBoat = 2)
     {
         Start();
-        Type("key Space", "key Space up", "click Host Game", "click " + perBoat + "PlayerPerBoat", "wait 0.5");
+        SkipSplash();
+        Type("click Host Game", "click " + perBoat + "PlayerPerBoat", "wait 0.5");
+    }
+
+    /// <summary>
+    /// The host's Select + Start.
+    /// </summary>
+    public static void EndWarmUp()
+    {
+        Type("press Select", "press Start", "release Start", "release Select");
+    }
+
+    /// <summary>
+    /// The chat feed's lines, oldest first.
+    /// </summary>
+    public static List<string> Feed()
+    {
+        return GameObject.Find("MessageList").transform.Cast<Transform>().Select(line => line.GetComponent<TMP_Text>().text).ToList();
     }
 }
