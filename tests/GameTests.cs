@@ -194,11 +194,12 @@ public class GameTests
         Assert.True(!Boat(5) && !GameManager.Instance.Boats.ContainsKey(5));
         Assert.Equal("Ships Alive: 24 / 25", Text("ShipsAlive"));
 
-        // A shark just inside a boat rams it out past the edge: it falls and leaves the match.
-        BoatController rammed = Boat(8);
+        // A shark just inside a boat rams it out past the edge: it falls and leaves the match. (The host's
+        // boat, as no bot turns it, keeps the headway that the ram gives it.)
+        BoatController rammed = Boat(0);
         Shark ram = manager.CreateDeathZone(DeathZoneType.Shark, rammed.transform.position * 0.985f).GetComponent<Shark>();
         World.Run(3);
-        Assert.True(!ram && !rammed && !GameManager.Instance.Boats.ContainsKey(8));
+        Assert.True(!ram && !rammed && !GameManager.Instance.Boats.ContainsKey(0));
         Assert.Equal("Ships Alive: 23 / 25", Text("ShipsAlive"));
 
         // At radius 40 or less only one zone may be active: no more spawn.

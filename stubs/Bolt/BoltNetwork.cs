@@ -270,7 +270,6 @@ namespace Bolt
 
         static void OnFrameEnd()
         {
-            RunCallbacks();
             if (startDoneAfterFrames > 0)
             {
                 startDoneAfterFrames--;

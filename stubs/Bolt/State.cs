@@ -33,8 +33,8 @@ namespace Bolt
 
     /// <summary>
     /// Implements any state interface: property values stored by name. A set that changes a value marks it, and the
-    /// library runs the marked properties' callbacks after the fixed step and at the end of the frame, as Bolt does
-    /// (so a value set twice in a row, like boatId = -1 then the id, calls back once with the final value).
+    /// library runs the marked properties' callbacks after each fixed step, as Bolt does, so after the Start of a new
+    /// entity's scripts (and a value set twice in a row, like boatId = -1 then the id, calls back once with the final value).
     /// </summary>
     internal class StateProxy : DispatchProxy
     {
