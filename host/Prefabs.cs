@@ -32,7 +32,8 @@ static class Prefabs
         MessageSystemItem = Engine.Prefab("MessageSystemItem", item => item.AddComponent<TextMeshProUGUI>());
         OceanTile = Engine.Prefab("OceanTile", BuildOceanTile);
         MuzzleFire = Effect("MuzzleFireEffect", 1);
-        CannonTrain = Effect("CannonTrainEffect", 1);
+        // The trail flies with its ball until the ball goes, so it needs no stop action.
+        CannonTrain = Engine.Prefab("CannonTrainEffect", trail => trail.AddComponent<ParticleSystem>());
         WaterSplash = Effect("WaterSplashEffect", 1.5f);
         Cannonball = Ball("Cannonball");
         CannonballVolley = Ball("CannonballVolley");

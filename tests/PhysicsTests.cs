@@ -116,6 +116,8 @@ public class PhysicsTests
         Assert.True(World.RunUntil(() => splashes.Any(o => o.activeSelf), 1));
         Assert.True(ball.Train.GetComponent<ParticleSystem>().isStopped);
         World.Type("wait 0.5");
+        // Past 1 s in flight it still holds its own trail.
+        Assert.True(ball.Train.activeSelf && ball.Train.transform.parent == ball.transform);
         Assert.True(ball && World.RunUntil(() => !ball, 1));
     }
 
