@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Bolt;
-using TMPro;
 using UnityEngine;
 using Xunit;
 
