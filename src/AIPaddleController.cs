@@ -22,6 +22,11 @@ public class AIPaddleController
             // boatController is assigned only after the boat is found.
             CalculateNewPositions(aIPlayerController.boatController);
         }
+        else if (positions.Count == 0)
+        {
+            // The last target had no path, so another one is tried.
+            CalculateNewPositions(aIPlayerController.boatController);
+        }
 
         if(positions.Count>0)
         for(int i = 0; i < path.corners.Length-1; i++) { 
@@ -81,7 +86,7 @@ public class AIPaddleController
         // Calculate random position in the map
         desiredPosition = new Vector3(Random.Range(mapRadius*-1,mapRadius), 0.8f, Random.Range(mapRadius * -1, mapRadius));
          // An area mask of -1 allows every NavMesh area. If no path is found the corner list is
-         // empty, positions stays empty and Execute stops steering until something refills it.
+         // empty, positions stays empty and the next Execute picks a new target.
          NavMesh.CalculatePath(boatController.transform.position, desiredPosition, -1, path);
 
         positions = new List<Vector3>(path.corners);

@@ -55,6 +55,8 @@ public class CannonBall : EntityBehaviour<ICannonBall>
 
     private void OnBoatIdChanged()
     {
+        // Clients learn the firing boat only from the replicated id.
+        ParentBoat = GameManager.Instance.GetBoatById(state.boatId).gameObject;
         if(state.isSalve)
         {
             // Index 18 is the volley sound; single shots pick one of five sounds at random from

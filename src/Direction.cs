@@ -82,9 +82,7 @@ public class Direction
 
     public static float GetRadiansFromVector(Vector2 vector)
     {
-        // Atan2(x, y) measures from the +Y axis, but GetVectorFromRadians uses cos for X, so
-        // vector to angle to vector does not round-trip; e.g. (1,0) gives 90°, which maps back to
-        // (0,1).
+        // Atan2(x, y) measures from the +Y axis, as a heading; e.g. (1,0) gives 90°.
         return Mathf.Atan2(vector.x, vector.y);
     }
 
@@ -95,7 +93,8 @@ public class Direction
 
     public static Vector2 GetVectorFromRadians(float radians)
     {
-        return new Vector2(Mathf.Cos(radians), Mathf.Sin(radians));
+        // The inverse of GetRadiansFromVector: 90° maps back to (1,0).
+        return new Vector2(Mathf.Sin(radians), Mathf.Cos(radians));
     }
 
 

@@ -1,5 +1,6 @@
 using Bolt;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 [BoltGlobalBehaviour(BoltNetworkModes.Server, "Game")]
@@ -77,10 +78,15 @@ public class GameServerBehaviours : GlobalEventListener
 
         // Set boat and Position
         PlayerController playerController = player.GetComponent<PlayerController>();
-        // After Add the count includes the new player. For example, the 4th joiner with 4 per boat
-        // gets boat 1, seat 0.
-        playerController.state.boat = players.Count / playersOnBoat;
-        playerController.state.position = players.Count % playersOnBoat;
+        // The joiner takes the lowest join slot that no other joiner holds, which is the join count
+        // while no one has left. For example, the 4th joiner with 4 per boat gets boat 1, seat 0.
+        int slot = 1;
+        while (players.Values.Any(p => p.GetComponent<PlayerController>().state.boat * playersOnBoat + p.GetComponent<PlayerController>().state.position == slot))
+        {
+            slot++;
+        }
+        playerController.state.boat = slot / playersOnBoat;
+        playerController.state.position = slot % playersOnBoat;
         DiscordManager.Instance.UpdateLobbyUsers(players.Count + 1);
     }
 
@@ -138,6 +144,11 @@ public class GameServerBehaviours : GlobalEventListener
 
     public override void Disconnected(BoltConnection connection)
     {
+        // The leaver's player goes too, which frees its seat.
+        if (players.TryGetValue(connection, out BoltEntity player))
+        {
+            BoltNetwork.Destroy(player);
+        }
         players.Remove(connection);
     }
 

@@ -18,8 +18,8 @@ public class GameUI : MonoBehaviour
 
         if (GameManager.Instance.LocalPlayer != null)
         {
-            // The maximum falls back to 3 if the host never set it.
-            CrewMembers.text = "Crew Members: " + GameManager.Instance.GetPlayersByBoatId(GameManager.Instance.LocalPlayer.state.boat).Count + " / " + PlayerPrefs.GetInt("PlayersOnBoat", 3);
+            // The maximum falls back to the server's 4 if the host never set it.
+            CrewMembers.text = "Crew Members: " + GameManager.Instance.GetPlayersByBoatId(GameManager.Instance.LocalPlayer.state.boat).Count + " / " + PlayerPrefs.GetInt("PlayersOnBoat", 4);
         }
     }
 

@@ -31,10 +31,10 @@ public class InputManager : MonoBehaviour
     public Vector2 LeftJoystick;
     public Vector2 RightJoystick;
 
-    void Update()
+    void LateUpdate()
     {   
-        // Reset at the start of each frame; scripts run later in the same frame still see a press
-        // set by a callback before this Update.
+        // Reset at the end of each frame, so every script's Update sees a press set by a callback
+        // before the frame's updates.
         ButtonStartDownThisFrame = false;
         ButtonSelectDownThisFrame = false;
     }

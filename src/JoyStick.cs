@@ -95,5 +95,17 @@ public class JoyStick : MonoBehaviour
     {
         touchDown = false;
         joystickRect.position = startPosition;
+        // Lifting the finger also lets go of the stick and its trigger.
+        InputManager inputManager = Singleton<GameManager>.Instance.LocalPlayer.GetComponent<InputManager>();
+        if (joystickPosition == "left")
+        {
+            inputManager.LeftJoystick = Vector2.zero;
+            inputManager.LeftTrigger = 0;
+        }
+        else
+        {
+            inputManager.RightJoystick = Vector2.zero;
+            inputManager.RightTrigger = 0;
+        }
     }
 }

@@ -59,6 +59,8 @@ public class MenuSceneBoltController : Bolt.GlobalEventListener
     {
         LoadingOverlay.SetActive(false);
         BoltLauncher.Shutdown();
+        // A cancelled invite join no longer waits for its session.
+        joinLobby = false;
 
         // Restarts the client so the join list fills again after a cancelled join.
         if (ServerList.activeSelf)

@@ -11,9 +11,17 @@ public class MessageController : MonoBehaviour
     int FirstInput = -1;
     float FirstInputTime;
     bool ReadyForSecondInput = false;
+    bool HeldAfterMessage = false;
 
     public void ApplyInput(IPlayerCommandsInput input)
     {
+        // The press that sent a message must be let go before a new sequence starts.
+        if (HeldAfterMessage)
+        {
+            HeldAfterMessage = input.DPadUp || input.DPadRight || input.DPadDown || input.DPadLeft;
+            return;
+        }
+
         //Get first input
         if (FirstInput == -1)
         {
@@ -64,6 +72,7 @@ public class MessageController : MonoBehaviour
                     MessageSystem.DisplayQuickChatMessage(PlayerPrefs.GetString("username"), FirstInput * 4 + SecondInput);
                     FirstInput = -1;
                     ReadyForSecondInput = false;
+                    HeldAfterMessage = true;
                 }
 
             }

@@ -19,7 +19,9 @@ public class PlayerController : Bolt.EntityBehaviour<IPlayer>
         // are reset to 0 until it is assigned.
         if (Singleton<NetworkManager>.Instance.IsServer())
         {
-            MessageSystem.DisplayPlayerJoinedMessage(PlayerPrefs.GetString("username"));
+            // The name comes after the attach: the host's own right away, a joiner's with its
+            // SendUserData.
+            state.AddCallback("username", () => MessageSystem.DisplayPlayerJoinedMessage(state.username));
             state.position = 0;
             state.boat = 0;
         }
@@ -152,7 +154,7 @@ public class PlayerController : Bolt.EntityBehaviour<IPlayer>
 
             // Seat changes are decided by the server alone and only on first execution, so a
             // resimulated command cannot repeat them.
-            if (cmd.IsFirstExecution && Singleton<NetworkManager>.Instance.IsServer() && cmd.Input.PositionSwitch != 0)
+            if (cmd.IsFirstExecution && Singleton<NetworkManager>.Instance.IsServer() && cmd.Input.PositionSwitch != 0 && BoatController)
             {
                 BoatController.GetComponent<BoatPositionManager>().PlayerWishesForPosition(this, (BoatPositionEnum)cmd.Input.PositionSwitch);
             }

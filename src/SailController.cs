@@ -192,7 +192,7 @@ public class SailController : MonoBehaviour
     public void Update()
     {
         // The marker shows only for the local player in position 4.
-        UIMarker.SetActive(GameManager.Instance.LocalPlayer.state.position == 4);
+        UIMarker.SetActive(GameManager.Instance.LocalPlayer && GameManager.Instance.LocalPlayer.state.position == 4);
     }
 
     public void FixedUpdate()

@@ -22,6 +22,8 @@ public class Shark : Bolt.EntityBehaviour<IDeathZone>
 
     public override void SimulateOwner()
     {
+        // The nearest boat is looked for again every second.
+        targetSearchTimer -= Time.deltaTime;
         if (targetSearchTimer < 0 || Target == null)
         {
             SearchForTarget();

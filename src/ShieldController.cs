@@ -102,7 +102,7 @@ public class ShieldController : MonoBehaviour
                 angle *= -1;
             }
 
-            if (Mathf.Abs(transform.rotation.eulerAngles.y - angle) > 1)
+            if (Mathf.Abs(Mathf.DeltaAngle(transform.rotation.eulerAngles.y - boat.transform.rotation.eulerAngles.y, angle)) > 1)
             {
                 Quaternion rot = Quaternion.Euler(new Vector3(0, angle, 0)) * boat.transform.rotation;
 

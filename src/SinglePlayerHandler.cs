@@ -5,12 +5,12 @@ public class SinglePlayerHandler : Bolt.GlobalEventListener
 {
     void Start()
     {
-        // Opening the game scene without a network running starts Bolt in single-player mode. In a
-        // real multiplayer session this handler removes itself.
+        // Opening the game scene without a network running starts Bolt in single-player mode, and
+        // the scene loads once that start is done. In a real multiplayer session this handler
+        // removes itself.
         if (!BoltNetwork.IsRunning)
         {
             BoltLauncher.StartSinglePlayer();
-            BoltNetwork.LoadScene("Game");
         }
         else
         {
@@ -19,5 +19,10 @@ public class SinglePlayerHandler : Bolt.GlobalEventListener
                 Destroy(gameObject);
             }
         }
+    }
+
+    public override void BoltStartDone()
+    {
+        BoltNetwork.LoadScene("Game");
     }
 }

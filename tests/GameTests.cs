@@ -81,9 +81,12 @@ public class GameTests
     {
         World.Host(2);
         string name = Me.state.username;
-        World.Type("press DPadRight", "release DPadRight", "press DPadDown", "release DPadDown");
+        World.Type("press DPadRight", "release DPadRight", "press DPadDown", "wait 0.1", "release DPadDown");
         string line = World.Feed().Last();
         Assert.Equal("<#ff0000>" + name + ":</color><#000000>Bring a Spring Upon ‘er</color>", line);
+        // The second press, still held after the phrase went, starts no new one.
+        World.Type("press DPadUp", "release DPadUp");
+        Assert.Equal(line, World.Feed().Last());
         World.Run(4.5f);
         Assert.Contains(line, World.Feed());
         World.Run(0.6f);
@@ -172,6 +175,11 @@ public class GameTests
         Assert.Same(Boat(3), shark.Target);
         Assert.Equal(1, (shark.transform.position - start).magnitude, 1);
         Assert.True(Vector3.Dot(shark.transform.forward, (Boat(3).transform.position - shark.transform.position).normalized) > 0.99f);
+        // A second on, it turns to a boat that has come nearer.
+        Boat(4).transform.position = shark.transform.position - shark.transform.forward * 3;
+        World.Run(0.1f);
+        Assert.Same(Boat(4), shark.Target);
+        shark.ThisDeathZone.Remove();
 
         // A whirlpool grows to size 3, then shrinks and goes at 0.
         Whirlpool pool = manager.CreateDeathZone(DeathZoneType.Whirlpool, Vector3.zero).GetComponent<Whirlpool>();
@@ -333,8 +341,13 @@ public class GameTests
         World.Type("pointer 200 400");
         Assert.Equal(new Vector2(0, 1), input.LeftJoystick);
         // The right one at (1720, 200); moving up leaves its trigger alone.
-        World.Type("up LeftJoystick", "pointer 1720 260", "down RightJoystick", "up RightJoystick");
+        // Lifting the finger lets go of the stick and its trigger.
+        World.Type("up LeftJoystick");
+        Assert.Equal((new Vector2(0, 0), 0f), (input.LeftJoystick, input.LeftTrigger));
+        World.Type("pointer 1720 260", "down RightJoystick");
         Assert.Equal((new Vector2(0, 0.75f), 0f), (input.RightJoystick, input.RightTrigger));
+        World.Type("up RightJoystick");
+        Assert.Equal(new Vector2(0, 0), input.RightJoystick);
         World.Type("down LeftTrigger", "down RightTrigger");
         Assert.Equal((1f, 1f), (input.LeftTrigger, input.RightTrigger));
         World.Type("up LeftTrigger", "up RightTrigger");

@@ -181,6 +181,10 @@ public class NetworkTests : IDisposable
         // The list fills again, and the host no longer counts the cancelled join.
         Until(() => Rows().Length == 1 && Rows()[0].PlayersInRoomText.text == "Players in game: 1/100", "the list again");
         Assert.Equal("Menu", Engine.ActiveScene);
+
+        // So it does after a cancelled invite join.
+        World.Type("invite Room of Nobody", "click Cancel");
+        Until(() => Rows().Length == 1, "the list after a cancelled invite");
     }
 
     // C1
@@ -195,6 +199,7 @@ public class NetworkTests : IDisposable
 
         anne.Type(invite);
         Until(() => player("Anne Bonny"), "Anne's name");
+        Until(() => World.Feed().Contains("<#ff0000>Anne Bonny</color> joined!"), "Anne's join message");
         // The party keeps offering the host's room after a join.
         mary.Type("invite " + Discord.ActivityManager.Current.Secrets.Join);
         Until(() => player("Mary Read"), "Mary's name");
@@ -206,11 +211,18 @@ public class NetworkTests : IDisposable
         Assert.DoesNotContain(bots, bot => bot.state.boat == 1);
         Assert.Equal(2, bots.Count(bot => bot.state.boat == 2));
 
-        Assert.DoesNotContain("Anne Bonny", Commands.Show());
+        Assert.DoesNotContain("Player: Anne Bonny", Commands.Show());
         World.Type("press RightShoulder", "wait 0.1");
-        Assert.Contains("Anne Bonny", Commands.Show());
+        Assert.Contains("Player: Anne Bonny", Commands.Show());
         World.Type("release RightShoulder");
         Assert.Equal((3, 50), (Discord.ActivityManager.Current.Party.Size.CurrentSize, Discord.ActivityManager.Current.Party.Size.MaxSize));
+
+        // Anne leaves: her player goes, and the next joiner takes her seat, not Mary's.
+        anne.Close();
+        Until(() => !player("Anne Bonny"), "Anne's leaving");
+        Peer("Calico Jack").Type(invite);
+        Until(() => player("Calico Jack"), "Jack's name");
+        Assert.Equal((0, 1), (player("Calico Jack").state.boat, player("Calico Jack").state.position));
     }
 
     // C2

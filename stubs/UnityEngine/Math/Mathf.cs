@@ -47,6 +47,13 @@ namespace UnityEngine
             return (float)Math.Atan2(y, x);
         }
 
+        // The shortest signed turn from current to target, in -180..180 degrees.
+        public static float DeltaAngle(float current, float target)
+        {
+            float delta = (float)((target - current) % 360.0 + 360.0) % 360f;
+            return delta > 180 ? delta - 360 : delta;
+        }
+
         public static int FloorToInt(float f)
         {
             return (int)Math.Floor(f);
