@@ -81,7 +81,7 @@ public class GameServerBehaviours : GlobalEventListener
         // The joiner takes the lowest join slot that no other joiner holds, which is the join count
         // while no one has left. For example, the 4th joiner with 4 per boat gets boat 1, seat 0.
         int slot = 1;
-        while (players.Values.Any(p => p.GetComponent<PlayerController>().state.boat * playersOnBoat + p.GetComponent<PlayerController>().state.position == slot))
+        while (players.Values.Select(p => p.GetComponent<PlayerController>().state).Any(seat => seat.boat * playersOnBoat + seat.position == slot))
         {
             slot++;
         }

@@ -340,10 +340,10 @@ public class GameTests
         Assert.Equal((new Vector2(0.5f, 0), 0.5f), (input.LeftJoystick, input.LeftTrigger));
         World.Type("pointer 200 400");
         Assert.Equal(new Vector2(0, 1), input.LeftJoystick);
-        // The right one at (1720, 200); moving up leaves its trigger alone.
         // Lifting the finger lets go of the stick and its trigger.
         World.Type("up LeftJoystick");
         Assert.Equal((new Vector2(0, 0), 0f), (input.LeftJoystick, input.LeftTrigger));
+        // The right one at (1720, 200); moving up leaves its trigger alone.
         World.Type("pointer 1720 260", "down RightJoystick");
         Assert.Equal((new Vector2(0, 0.75f), 0f), (input.RightJoystick, input.RightTrigger));
         World.Type("up RightJoystick");
