@@ -341,16 +341,16 @@ public class BoatController : EntityBehaviour<IBoat>
         if (collision.gameObject.tag == "Boat")
         {
             Rigidbody hitBoat = collision.gameObject.GetComponent<Rigidbody>();
-            Rigidbody SelfBoat = this.GetComponent<Rigidbody>();
-            float hitBoatValocity = hitBoat.velocity.magnitude;
-            float selfBoatVelocity = SelfBoat.velocity.magnitude;
+            Rigidbody selfBoat = this.GetComponent<Rigidbody>();
+            float hitBoatVelocity = hitBoat.velocity.magnitude;
+            float selfBoatVelocity = selfBoat.velocity.magnitude;
             
 
             // Only the faster boat above speed 3 pushes, so a head-on collision is not applied
             // twice; force scales with speed minus 2.
-            if(selfBoatVelocity > 3.0f && selfBoatVelocity > hitBoatValocity)
+            if(selfBoatVelocity > 3.0f && selfBoatVelocity > hitBoatVelocity)
             {
-                hitBoat.AddForce(SelfBoat.velocity.normalized * 50000000 * (selfBoatVelocity - 2f));
+                hitBoat.AddForce(selfBoat.velocity.normalized * 50000000 * (selfBoatVelocity - 2f));
             }
         }
     }

@@ -93,7 +93,7 @@ public class Constants
 	/// <summary>
 	/// 16 / 1000 = 0.016.
 	/// </summary>
-	public const float SHIP_SAIL_RUDDER_SPIN_APPLICANCE_FACTOR = 16f / 1000f;
+	public const float SHIP_SAIL_RUDDER_SPIN_APPLIANCE_FACTOR = 16f / 1000f;
 	/// <summary>
 	/// 4500 * 1000 = 4,500,000.
 	/// </summary>

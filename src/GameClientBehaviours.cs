@@ -12,9 +12,9 @@ public class GameClientBehaviours : GlobalEventListener
     public override void SceneLoadLocalDone(string scene, IProtocolToken token)
     {
         //Client
-        SendUserData sendUserDateEvent = SendUserData.Create();
-        sendUserDateEvent.username = PlayerPrefs.GetString("username");
-        sendUserDateEvent.Send();
+        SendUserData sendUserDataEvent = SendUserData.Create();
+        sendUserDataEvent.username = PlayerPrefs.GetString("username");
+        sendUserDataEvent.Send();
     }
     public override void OnEvent(RestartEvent evnt)
     {

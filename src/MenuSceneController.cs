@@ -17,7 +17,7 @@ public class MenuSceneController : MonoBehaviour
     [SerializeField]
     GameObject LoadingScreen;
     GameObject lastSelectedMainMenuItem;
-    GameObject lastSelectedManuItemBeforeCancelLoading;
+    GameObject lastSelectedMenuItemBeforeCancelLoading;
 
     MenuSceneBoltController msc;
 
@@ -56,7 +56,7 @@ public class MenuSceneController : MonoBehaviour
 
     public void ActivateLoadingScreen()
     {
-        lastSelectedManuItemBeforeCancelLoading = EventSystem.current.currentSelectedGameObject;
+        lastSelectedMenuItemBeforeCancelLoading = EventSystem.current.currentSelectedGameObject;
         LoadingScreen.SetActive(true);
         EventSystem.current.SetSelectedGameObject(LoadingScreen.transform.GetChild(1).gameObject);
     }
@@ -74,7 +74,7 @@ public class MenuSceneController : MonoBehaviour
         msc.CancelLoading();
 
         LoadingScreen.SetActive(false);
-        EventSystem.current.SetSelectedGameObject(lastSelectedManuItemBeforeCancelLoading);
+        EventSystem.current.SetSelectedGameObject(lastSelectedMenuItemBeforeCancelLoading);
     }
 
     public void ReturnToMainMenu()

@@ -87,15 +87,15 @@ public class PaddleController : MonoBehaviour
             {
                 // The thrust sign follows the direction of the sweep, so sweeping back and forth
                 // moves the boat forward and backward.
-                float differenceInDegress = LeftPaddlesDirection.AngleDegrees - lastLeftPaddlesDirection.AngleDegrees;
-                var ApplyForceOnPaddles = Boat.transform.forward * differenceInDegress * 8500000 * Time.deltaTime;
+                float differenceInDegrees = LeftPaddlesDirection.AngleDegrees - lastLeftPaddlesDirection.AngleDegrees;
+                var ApplyForceOnPaddles = Boat.transform.forward * differenceInDegrees * 8500000 * Time.deltaTime;
                 BoatRigidBody.AddForceAtPosition(ApplyForceOnPaddles, (Boat.transform.position - Boat.transform.right * forceZOffset));
             }
 
             if (IsRightUnderwater)
             {
-                float differenceInDegress = RightPaddlesDirection.AngleDegrees - lastRightPaddlesDirection.AngleDegrees;
-                var ApplyForceOnPaddles = Boat.transform.forward * differenceInDegress * 8500000 * Time.deltaTime;
+                float differenceInDegrees = RightPaddlesDirection.AngleDegrees - lastRightPaddlesDirection.AngleDegrees;
+                var ApplyForceOnPaddles = Boat.transform.forward * differenceInDegrees * 8500000 * Time.deltaTime;
                 BoatRigidBody.AddForceAtPosition(ApplyForceOnPaddles, (Boat.transform.position + Boat.transform.right * forceZOffset));
             }
         }
@@ -125,25 +125,25 @@ public class PaddleController : MonoBehaviour
         // the left through the sign of PaddleSide.
         float lockAngleY = Convert.ToInt32(isUnderwater) * 40;
 
-        float check1;
-        float check2;
+        float rawDipAngle;
+        float dipAngle;
         if (paddleSide == PaddleSide.Right)
         {
             // Euler z lies in 0–360. The right side rolls negatively, so 360 - z recovers its
             // positive dip, and 360 itself maps to 0.
-            check1 = 360 - currentRotation.eulerAngles.z;
-            check2 = check1 >= 360 ? 0 : check1;
+            rawDipAngle = 360 - currentRotation.eulerAngles.z;
+            dipAngle = rawDipAngle >= 360 ? 0 : rawDipAngle;
         }
         else
         {
-            check1 = currentRotation.eulerAngles.z;
-            check2 = check1 > 180 ? 0 : check1;
+            rawDipAngle = currentRotation.eulerAngles.z;
+            dipAngle = rawDipAngle > 180 ? 0 : rawDipAngle;
         }
         
-        float check3 = Mathf.Clamp(check2, 0, 40); //clamp is needs when y = -0.2, sometimes can be off by one tenth of a degree.
+        float clampedDipAngle = Mathf.Clamp(dipAngle, 0, 40); //clamp is needs when y = -0.2, sometimes can be off by one tenth of a degree.
 
-        bool rotateUnderwater = isUnderwater && check3 < lockAngleY;
-        bool rotateOverwater = !isUnderwater && check3 > 0;
+        bool rotateUnderwater = isUnderwater && clampedDipAngle < lockAngleY;
+        bool rotateOverwater = !isUnderwater && clampedDipAngle > 0;
 
         if (rotateUnderwater)
         {

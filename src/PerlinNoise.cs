@@ -10,7 +10,7 @@ public class PerlinNoise
 
     public float Scale { get; set; }
 
-    public float OffetX { get; set; }
+    public float OffsetX { get; set; }
 
     public float OffsetY { get; set; }
 
@@ -19,14 +19,14 @@ public class PerlinNoise
         Height = height;
         Amplitude = amplitude;
         Scale = scale;
-        OffetX = offsetX;
+        OffsetX = offsetX;
         OffsetY = offsetZ;
     }
 
     public float GetPerlinAtPosition(float x, float z) {
         // Coordinates are divided by width, then scale, then offset; e.g. x 50, width 100, scale
         // 0.5 gives 1 + offset.
-        float rX = ((x / (float)Width) / Scale) + OffetX;
+        float rX = ((x / (float)Width) / Scale) + OffsetX;
         float rZ = ((z / (float)Width) / Scale) + OffsetY;
         return Amplitude * Mathf.PerlinNoise(rX, rZ);
     }

@@ -23,7 +23,7 @@ public class WindRandomizer : Singleton<WindRandomizer>
     private void FixedUpdate()
     {
         // Noise and time advance on every peer, but only the server writes the results to state.
-        DirectionNoise.OffetX += Time.fixedDeltaTime;
+        DirectionNoise.OffsetX += Time.fixedDeltaTime;
         DirectionNoise.OffsetY += Time.fixedDeltaTime;
         StrengthTime += Time.fixedDeltaTime;
 
