@@ -123,14 +123,14 @@ public class CannonBall : EntityBehaviour<ICannonBall>
         {
             // Regular balls live 1 second plus their scale, e.g. scale 0.5 lasts 1.5 s; NoDespawn
             // balls have no timeout here.
-            if (timer >= 1f * (transform.lossyScale.x + 1)) {
+            if (timer >= Constants.SHIP_CANNON_DESPAWN_TIMER * (transform.lossyScale.x + 1)) {
                 DeactivateCannonball();
             }
         }
 
         if(entity.IsAttached && Mode == CannonBallMode.MegaPush)
         {
-            if (timer >= 10) {
+            if (timer >= Constants.SHIP_CANNON_DESPAWN_TIMER_MEGAPUSH) {
                 DeactivateCannonball();
             }
         }
@@ -163,7 +163,7 @@ public class CannonBall : EntityBehaviour<ICannonBall>
             switch(Mode)
             {
                 case CannonBallMode.NoDespawn:
-                    other.GetComponent<Rigidbody>().AddForce(Vector3.Normalize(rigidbody.velocity) * 40000000 * 2f);
+                    other.GetComponent<Rigidbody>().AddForce(Vector3.Normalize(rigidbody.velocity) * Constants.SHIP_CANNON_BALL_KNOCKBACK_FORCE * 2f);
                     // NoDespawn balls keep going after a hit and stop only on an anchored boat.
                     if (other.gameObject.GetComponentInChildren<AnchorController>().IsAnchored)
                     {
@@ -172,12 +172,12 @@ public class CannonBall : EntityBehaviour<ICannonBall>
                     break;
 
                 case CannonBallMode.MegaPush:
-                    other.GetComponent<Rigidbody>().AddForce(Vector3.Normalize(rigidbody.velocity) * 40000000 * 3f);
+                    other.GetComponent<Rigidbody>().AddForce(Vector3.Normalize(rigidbody.velocity) * Constants.SHIP_CANNON_BALL_KNOCKBACK_FORCE * 3f);
                     DeactivateCannonball();
                     break;
 
                 case CannonBallMode.Regular:
-                    other.GetComponent<Rigidbody>().AddForce(Vector3.Normalize(rigidbody.velocity) * 40000000);
+                    other.GetComponent<Rigidbody>().AddForce(Vector3.Normalize(rigidbody.velocity) * Constants.SHIP_CANNON_BALL_KNOCKBACK_FORCE);
                     DeactivateCannonball();
                     break;
             }

@@ -47,7 +47,7 @@ public class CannonController : MonoBehaviour
 
         // Either trigger held past 0.7 counts as holding the shot, so the cannon shares its
         // triggers with anything else bound to them.
-        CannonShoot = input.LeftTrigger > 0.7f || input.RightTrigger > 0.7f;
+        CannonShoot = input.LeftTrigger > Constants.INPUT_TRIGGER_FULL_PRESS_VALUE || input.RightTrigger > Constants.INPUT_TRIGGER_FULL_PRESS_VALUE;
 
         stickInput = new Vector3(input.RightController.x, 0, input.RightController.y);
     }
@@ -61,7 +61,7 @@ public class CannonController : MonoBehaviour
             chargeTime += Time.deltaTime;
             // A press shorter than 0.2 s never counts as a charge, so a quick tap that is released
             // does not fire through the release branch.
-            cannonCharge = chargeTime > 0.2f;
+            cannonCharge = chargeTime > Constants.SHIP_CANNON_CHARGE_TIME_THRESHOLD;
 
             float markerScale = 1;
             Color markerColor = markerDefaultColor;
@@ -91,7 +91,7 @@ public class CannonController : MonoBehaviour
 
             // At 3 s the shot fires automatically while still held. isNewShot stays false until
             // release, so holding on never refires.
-            if (chargeTime >= 3 && isNewShot)
+            if (chargeTime >= Constants.SHIP_CANNON_CHARGE_TIME_MAX && isNewShot)
                 Fire(chargeTime);
         }
         else if (cannonCharge && reloadTimer >= ReloadTime && isNewShot)
@@ -116,7 +116,7 @@ public class CannonController : MonoBehaviour
 
     private void HandleRotation()
     {
-        if (stickInput.magnitude > 0.2f)
+        if (stickInput.magnitude > Constants.INPUT_STICK_DEADZONE_VALUE)
         {
             // Backward stick input is clamped to a tiny forward value, so the cannon never aims
             // into the rear half.

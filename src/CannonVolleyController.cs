@@ -60,7 +60,7 @@ public class CannonVolleyController : MonoBehaviour
 
 		// Charging both sides past 0.2 s at once blocks the charged release on each side until
 		// that side is let go.
-		if(chargeTimeLeft >= 0.2f && chargeTimeRight >= 0.2f)
+		if(chargeTimeLeft >= Constants.SHIP_CANNON_CHARGE_TIME_THRESHOLD && chargeTimeRight >= Constants.SHIP_CANNON_CHARGE_TIME_THRESHOLD)
 		{
 			frontShotBlockLeft = true;
 			frontShotBlockRight = true;
@@ -70,8 +70,8 @@ public class CannonVolleyController : MonoBehaviour
 		{
 			// A tap (under 0.2 s) needs the cooldown. A charged release skips the cooldown but
 			// requires that the other side is not held and the side is not blocked.
-			if(cooldownTimerLeft > Cooldown && chargeTimeLeft < 0.2f ||
-			   chargeTimeLeft >= 0.2f && fireRight == false && frontShotBlockLeft == false)
+			if(cooldownTimerLeft > Cooldown && chargeTimeLeft < Constants.SHIP_CANNON_CHARGE_TIME_THRESHOLD ||
+			   chargeTimeLeft >= Constants.SHIP_CANNON_CHARGE_TIME_THRESHOLD && fireRight == false && frontShotBlockLeft == false)
 			{
 				FireVolley(LeftCannonVolley, -1);
 				cooldownTimerLeft = 0;
@@ -82,8 +82,8 @@ public class CannonVolleyController : MonoBehaviour
 
 		if (wasPressedRight == true && fireRight == false)
 		{
-			if (cooldownTimerRight > Cooldown && chargeTimeRight < 0.2f ||
-			   chargeTimeRight >= 0.2f && fireLeft == false && frontShotBlockRight == false)
+			if (cooldownTimerRight > Cooldown && chargeTimeRight < Constants.SHIP_CANNON_CHARGE_TIME_THRESHOLD ||
+			   chargeTimeRight >= Constants.SHIP_CANNON_CHARGE_TIME_THRESHOLD && fireLeft == false && frontShotBlockRight == false)
 			{
 				FireVolley(RightCannonVolley, 1);
 				cooldownTimerRight = 0;

@@ -105,7 +105,7 @@ public class GameServerBehaviours : GlobalEventListener
     public void RestartGame()
     {
         // The map radius is reset to 200 before boats are rebuilt.
-        mapState.state.Radius = 200f;
+        mapState.state.Radius = Constants.MAP_START_RADIUS;
         GameManager.Instance.Restart();
         
         CreateBoat(0);

@@ -40,7 +40,7 @@ public class HarpoonController : MonoBehaviour
     {
         this.leftController = input.LeftController;
 
-        bool throwInput = (input.RightTrigger > 0.7f || input.LeftTrigger > 0.7f);
+        bool throwInput = (input.RightTrigger > Constants.INPUT_TRIGGER_FULL_PRESS_VALUE || input.LeftTrigger > Constants.INPUT_TRIGGER_FULL_PRESS_VALUE);
 
         // The rising edge of the trigger resets the charge only when the harpoon is docked, so a
         // recall press does not start a throw charge.
@@ -84,7 +84,7 @@ public class HarpoonController : MonoBehaviour
 
     private void RotateHarpune(Vector3 leftController)
     {
-        if (leftController.magnitude > 0.2f)
+        if (leftController.magnitude > Constants.INPUT_STICK_DEADZONE_VALUE)
         {
             // The stick angle is measured from straight ahead and signed by x, so left input gives
             // a negative yaw relative to the boat.

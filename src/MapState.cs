@@ -13,7 +13,7 @@ public class MapState : Bolt.EntityBehaviour<IMap>
         if (Singleton<NetworkManager>.Instance.IsServer())
         {
             // warmup phase
-            state.Radius = 200;
+            state.Radius = Constants.MAP_START_RADIUS;
             CalculateRedZoneRadius();
             state.WarmUp = true;
         }
@@ -27,11 +27,11 @@ public class MapState : Bolt.EntityBehaviour<IMap>
     {
         if (!state.WarmUp)
         {
-            if (state.Radius >= 20)
+            if (state.Radius >= Constants.MAP_MIN_SIZE)
             {
                 // Shrinks 1.3 units per second from 200 and stops at the first value below 20,
                 // after about 138 s.
-                state.Radius -= Time.deltaTime * 1.3f;
+                state.Radius -= Time.deltaTime * Constants.MAP_SIZE_DECREASE_SPEED;
                 CalculateRedZoneRadius();
             }
         }
@@ -49,7 +49,7 @@ public class MapState : Bolt.EntityBehaviour<IMap>
     private void OnRadiusChanged()
     {
         // change circle scale
-        transform.localScale = new Vector3(state.Radius * 2 / 20, transform.localScale.y, state.Radius * 2 / 20);
+        transform.localScale = new Vector3(state.Radius * 2 / Constants.MAP_MESH_SCALE, transform.localScale.y, state.Radius * 2 / Constants.MAP_MESH_SCALE);
     }
 
     private void OnWarmUpChanged()

@@ -59,7 +59,7 @@ public class PaddleController : MonoBehaviour
             {
                 // The drag grows with the square of speed and acts opposite to velocity, at
                 // whichever side's oar is in the water.
-                var dragVector = BoatRigidBody.velocity * BoatRigidBody.velocity.magnitude * 200000 * Time.deltaTime;
+                var dragVector = BoatRigidBody.velocity * BoatRigidBody.velocity.magnitude * Constants.SHIP_PADDLE_FRICTION_FORCE * Time.deltaTime;
                 BoatRigidBody.AddForceAtPosition(-dragVector, (Boat.transform.position - Boat.transform.right * forceXOffset));
 				leftReset = false;
             }
@@ -71,7 +71,7 @@ public class PaddleController : MonoBehaviour
             if (IsRightUnderwater)
             {
                 
-                var dragVector = BoatRigidBody.velocity * BoatRigidBody.velocity.magnitude * 200000 * Time.deltaTime;
+                var dragVector = BoatRigidBody.velocity * BoatRigidBody.velocity.magnitude * Constants.SHIP_PADDLE_FRICTION_FORCE * Time.deltaTime;
                 BoatRigidBody.AddForceAtPosition(-dragVector, (Boat.transform.position + Boat.transform.right * forceXOffset));
 
 				rightReset = false;
@@ -88,14 +88,14 @@ public class PaddleController : MonoBehaviour
                 // The thrust sign follows the direction of the sweep, so sweeping back and forth
                 // moves the boat forward and backward.
                 float differenceInDegrees = LeftPaddlesDirection.AngleDegrees - lastLeftPaddlesDirection.AngleDegrees;
-                var ApplyForceOnPaddles = Boat.transform.forward * differenceInDegrees * 8500000 * Time.deltaTime;
+                var ApplyForceOnPaddles = Boat.transform.forward * differenceInDegrees * Constants.SHIP_PADDLE_FORCE * Time.deltaTime;
                 BoatRigidBody.AddForceAtPosition(ApplyForceOnPaddles, (Boat.transform.position - Boat.transform.right * forceZOffset));
             }
 
             if (IsRightUnderwater)
             {
                 float differenceInDegrees = RightPaddlesDirection.AngleDegrees - lastRightPaddlesDirection.AngleDegrees;
-                var ApplyForceOnPaddles = Boat.transform.forward * differenceInDegrees * 8500000 * Time.deltaTime;
+                var ApplyForceOnPaddles = Boat.transform.forward * differenceInDegrees * Constants.SHIP_PADDLE_FORCE * Time.deltaTime;
                 BoatRigidBody.AddForceAtPosition(ApplyForceOnPaddles, (Boat.transform.position + Boat.transform.right * forceZOffset));
             }
         }
@@ -107,19 +107,19 @@ public class PaddleController : MonoBehaviour
     private void SetPaddleRotations(PaddleSide paddleSide, bool isUnderwater, float angles, GameObject paddles)
     {
         // The 45°–135° stick range maps onto an oar yaw of -45° to 45°.
-        float mappedAngles = ShipMath.Map(angles, 45f, 135f, -45f, 45f);
+        float mappedAngles = ShipMath.Map(angles, 45f, 135f, -Constants.SHIP_PADDLE_MAX_MOVE_ANGLE, Constants.SHIP_PADDLE_MAX_MOVE_ANGLE);
         var currentRotation = paddles.transform.localRotation;
-        var newLocalRotation = Quaternion.Euler(0, mappedAngles * (int)paddleSide, Convert.ToInt32(isUnderwater) * -40 * (int)paddleSide);
-        float adjustSpeed = isUnderwater ? 0.05f : 0.15f;
+        var newLocalRotation = Quaternion.Euler(0, mappedAngles * (int)paddleSide, Convert.ToInt32(isUnderwater) * Constants.SHIP_PADDLE_VERTICAL_PADDLE_MOVE_ANGLE * (int)paddleSide);
+        float adjustSpeed = isUnderwater ? Constants.SHIP_PADDLE_MOVEMENT_SMOOTHING_VALUE_WATER : Constants.SHIP_PADDLE_MOVEMENT_SMOOTHING_VALUE_AIR;
         var newLocalRotationSlerped = Quaternion.Lerp(currentRotation, newLocalRotation, adjustSpeed);
         paddles.transform.localRotation = newLocalRotationSlerped;
     }
 
     private void SetPaddleRotationsAlternative(PaddleSide paddleSide, bool isUnderwater, float angles, GameObject paddles)
     {
-        float mappedAngles = ShipMath.Map(angles, 45f, 135f, -45f, 45f);
+        float mappedAngles = ShipMath.Map(angles, 45f, 135f, -Constants.SHIP_PADDLE_MAX_MOVE_ANGLE, Constants.SHIP_PADDLE_MAX_MOVE_ANGLE);
         var currentRotation = paddles.transform.localRotation;
-        float speed = 400*Time.fixedDeltaTime;
+        float speed = Constants.SHIP_PADDLE_VERTICAL_PADDLE_MOVE_STEP_MULTIPLIER*Time.fixedDeltaTime;
 
         // A dipped oar rolls toward 40° and a raised oar rolls back to 0°. The right side mirrors
         // the left through the sign of PaddleSide.
@@ -173,7 +173,7 @@ public class PaddleController : MonoBehaviour
         // Yaw eases toward the stick while the roll is kept, and it moves more slowly while the
         // oar is underwater.
         var mappedRotation = Quaternion.Euler(0, mappedAngles * (int)paddleSide, comboRotation.eulerAngles.z);
-        float adjustSpeed = isUnderwater ? 0.05f : 0.15f;
+        float adjustSpeed = isUnderwater ? Constants.SHIP_PADDLE_MOVEMENT_SMOOTHING_VALUE_WATER : Constants.SHIP_PADDLE_MOVEMENT_SMOOTHING_VALUE_AIR;
         var newLocalRotationSlerped = Quaternion.Lerp(comboRotation, mappedRotation, adjustSpeed);
         paddles.transform.localRotation = newLocalRotationSlerped;
     }
@@ -182,7 +182,7 @@ public class PaddleController : MonoBehaviour
     {
 
         // Handle Left paddling
-        if (input.LeftController.magnitude >= 0.2f)
+        if (input.LeftController.magnitude >= Constants.INPUT_STICK_DEADZONE_VALUE)
         {
             LeftPaddlesDirection = new Direction(input.LeftController);
             // Only the magnitude of the angle is used, clamped to 45–135, so both stick halves
@@ -192,7 +192,7 @@ public class PaddleController : MonoBehaviour
         }
 
         // Handle Right paddling
-        if (input.RightController.magnitude >= 0.2f)
+        if (input.RightController.magnitude >= Constants.INPUT_STICK_DEADZONE_VALUE)
         {
             RightPaddlesDirection = new Direction(input.RightController);
             RightPaddlesDirection.AngleDegrees = Mathf.Abs(RightPaddlesDirection.AngleDegrees);
@@ -200,7 +200,7 @@ public class PaddleController : MonoBehaviour
         }
         // Dip state is updated even when the stick is inside its 0.2 deadzone, which leaves the
         // old direction in place.
-        IsLeftUnderwater = input.LeftTrigger > 0.7f;
-        IsRightUnderwater = input.RightTrigger > 0.7f;
+        IsLeftUnderwater = input.LeftTrigger > Constants.INPUT_TRIGGER_FULL_PRESS_VALUE;
+        IsRightUnderwater = input.RightTrigger > Constants.INPUT_TRIGGER_FULL_PRESS_VALUE;
     }
 }

@@ -64,9 +64,9 @@ public class PlayerController : Bolt.EntityBehaviour<IPlayer>
         if (SpectateMode && camera)
         {
             Vector3 cameraPosition = camera.transform.position;
-            cameraPosition += Vector3.right * inputManager.LeftJoystick.x * Time.deltaTime * 15;
-            cameraPosition += Vector3.forward * inputManager.LeftJoystick.y * Time.deltaTime * 15;
-            cameraPosition += Vector3.up * inputManager.RightJoystick.y * Time.deltaTime * 15;
+            cameraPosition += Vector3.right * inputManager.LeftJoystick.x * Time.deltaTime * Constants.CAMERA_SPECTATE_MOVE_SPEED;
+            cameraPosition += Vector3.forward * inputManager.LeftJoystick.y * Time.deltaTime * Constants.CAMERA_SPECTATE_MOVE_SPEED;
+            cameraPosition += Vector3.up * inputManager.RightJoystick.y * Time.deltaTime * Constants.CAMERA_SPECTATE_MOVE_SPEED;
             // The spectator camera is kept within plus or minus 120 units in x and z, and between
             // 4 and 120 in height.
             cameraPosition.x = cameraPosition.x < -120f ? -120f : cameraPosition.x;

@@ -111,11 +111,11 @@ public class SailController : MonoBehaviour
         float change = GetInputChange(newRudderStick, oldRudderStick);
 
         //theshold, atleast bigger than 0 for one frame
-        if (change > -30 && change < 30)
+        if (change > -Constants.SHIP_SAIL_RUDDER_MAX_JOYSTICK_CHANGE && change < Constants.SHIP_SAIL_RUDDER_MAX_JOYSTICK_CHANGE)
         {
             // Each 15 degrees of stick rotation moves the rudder 1 degree the other way, kept
             // within -30..30. A 45 degree turn in one step gives -3.
-            RudderDirection.AngleDegrees = Mathf.Clamp(RudderDirection.AngleDegrees -= (change / 15f), -30, 30);
+            RudderDirection.AngleDegrees = Mathf.Clamp(RudderDirection.AngleDegrees -= (change / Constants.SHIP_SAIL_RUDDER_INPUT_DIVISOR), -Constants.SHIP_SAIL_RUDDER_MAX_ANGLE, Constants.SHIP_SAIL_RUDDER_MAX_ANGLE);
 
             //Server sends rudder angle to state for client synchronisation
 
@@ -154,7 +154,7 @@ public class SailController : MonoBehaviour
         if (XAngleValue != 0)
         {
             //change angle
-            SailDirection.AngleDegrees = Mathf.Clamp((SailDirection.AngleDegrees += XAngleValue), -80, 80);
+            SailDirection.AngleDegrees = Mathf.Clamp((SailDirection.AngleDegrees += XAngleValue), -Constants.SHIP_SAIL_MAX_ANGLE, Constants.SHIP_SAIL_MAX_ANGLE);
 
             //Server sends mast angle to state for client synchronisation
             if (NetworkManager.Instance.IsServer())
@@ -184,7 +184,7 @@ public class SailController : MonoBehaviour
             {
                 BoatController.state.SailDown = false;
             }
-            TimeForNextSailChange = 1;
+            TimeForNextSailChange = Constants.SHIP_SAIL_TIME_FOR_NEXT_SAIL_SWITCH;
             SailDown = !SailDown;
         }
     }
@@ -229,7 +229,7 @@ public class SailController : MonoBehaviour
             float windSpeed = WindHandler.Strength;
 
             //Alignment = Dot Product of WindDirection / Given Direction
-            float alignment = Vector3.Dot(windDirection.NormalVector, Direction.GetVectorFromDegrees(Mast.transform.rotation.eulerAngles.y - 90)) + 0.2f;
+            float alignment = Vector3.Dot(windDirection.NormalVector, Direction.GetVectorFromDegrees(Mast.transform.rotation.eulerAngles.y - 90)) + Constants.SHIP_SAIL_TACKING_VALUE;
 
             if (alignment > 0)
             {
@@ -237,18 +237,18 @@ public class SailController : MonoBehaviour
                 // 2.2x windSpeed.
                 alignment += 1;
 
-                BoatRigidbody.AddForce(transform.forward * alignment * windSpeed * 4.5e6f * Time.fixedDeltaTime);
+                BoatRigidbody.AddForce(transform.forward * alignment * windSpeed * Constants.SHIP_SAIL_WIND_APPLIANCE_FACTOR * Time.fixedDeltaTime);
 
-                var drag = BoatRigidbody.velocity * BoatRigidbody.velocity.magnitude * 200000f * Time.deltaTime;
+                var drag = BoatRigidbody.velocity * BoatRigidbody.velocity.magnitude * Constants.SHIP_SAIL_RUDDER_FRICTION * Time.deltaTime;
                 // Drag grows with the square of speed. It acts at a point moved sideways by the
                 // rudder angle, so the drag also turns the boat: 30 degrees gives 0.48 units.
-                BoatRigidbody.AddForceAtPosition(-drag, Boat.transform.position - Boat.transform.right * RudderDirection.AngleDegrees * 0.016f);
+                BoatRigidbody.AddForceAtPosition(-drag, Boat.transform.position - Boat.transform.right * RudderDirection.AngleDegrees * Constants.SHIP_SAIL_RUDDER_SPIN_APPLIANCE_FACTOR);
 
                 if (WindHandler.IsBoostWind)
                 {
                     // Boost builds only in boost wind and is capped at 300, which is enough for
                     // three 100-point dodges.
-                    BoostAmount = Mathf.Clamp(BoostAmount + alignment / 5, 0, 300);
+                    BoostAmount = Mathf.Clamp(BoostAmount + alignment / Constants.SHIP_SAIL_BOOST_INPUT_DIVISOR, 0, Constants.SHIP_SAIL_MAX_BOOST_AMOUNT);
                 }
             }
 

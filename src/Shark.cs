@@ -8,7 +8,7 @@ using UnityEngine;
 /// </summary>
 public class Shark : Bolt.EntityBehaviour<IDeathZone>
 {
-    public float TimeRemaining { get; set; } = 5;
+    public float TimeRemaining { get; set; } = Constants.DEATHZONE_SHARK_TARGET_OUT_OF_PROXIMITY_REMOVE_SHARK_TIMER;
     public DeathZone ThisDeathZone { get; set; }
     public BoatController Target { get; set; }
 
@@ -36,7 +36,7 @@ public class Shark : Bolt.EntityBehaviour<IDeathZone>
 
         if (Target)
         {
-            if ((Target.transform.position - transform.position).magnitude >= 10)
+            if ((Target.transform.position - transform.position).magnitude >= Constants.DEATHZONE_SHARK_TARGET_PROXIMITY_TO_FOLLOW)
             {
                 TimeRemaining -= Time.deltaTime;
                 if (TimeRemaining <= 0)
@@ -47,7 +47,7 @@ public class Shark : Bolt.EntityBehaviour<IDeathZone>
             else
             {
                 // Getting within 10 units refills the 5 s timer.
-                TimeRemaining = 5;
+                TimeRemaining = Constants.DEATHZONE_SHARK_TARGET_OUT_OF_PROXIMITY_REMOVE_SHARK_TIMER;
             }
         }
 
@@ -69,7 +69,7 @@ public class Shark : Bolt.EntityBehaviour<IDeathZone>
             }
         }
 
-        targetSearchTimer = 1;
+        targetSearchTimer = Constants.DEATHZONE_SHARK_TARGET_SEARCH_INTERVAL_IN_SECONDS;
     }
 
 
@@ -77,7 +77,7 @@ public class Shark : Bolt.EntityBehaviour<IDeathZone>
     {
         // Within 2 units the shark rams: it pushes the boat along its own heading and removes
         // itself.
-        if ((Target.transform.position - transform.position).magnitude < 2)
+        if ((Target.transform.position - transform.position).magnitude < Constants.DEATHZONE_SHARK_KILL_BOAT_DISTANCE)
         {
             // 9,000,000 × 100 = 9e8, applied as ForceMode.Force for one step.
             Target.GetComponent<Rigidbody>().AddForce(transform.forward * 9000000 * 100, ForceMode.Force);
@@ -90,6 +90,6 @@ public class Shark : Bolt.EntityBehaviour<IDeathZone>
         }
 
         // Moves 1 unit per second along its facing, also on the frame it rams.
-        transform.position += transform.forward * Time.deltaTime * 1;
+        transform.position += transform.forward * Time.deltaTime * Constants.DEATHZONE_SHARK_MOVE_SPEED;
     }
 }

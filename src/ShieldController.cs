@@ -19,7 +19,7 @@ public class ShieldController : MonoBehaviour
     /// <summary>
     /// Starts at the cooldown limit, so the shield may come on at once.
     /// </summary>
-    float cooldownTimer = 4.5f;
+    float cooldownTimer = Constants.SHIP_SHIELD_COOLDOWN_TIME;
     private bool isRotating;
 
     // Start is called before the first frame update
@@ -39,7 +39,7 @@ public class ShieldController : MonoBehaviour
             if (!boat.state.ShieldActive)
             {
                 cooldownTimer += Time.deltaTime;
-                if(cooldownTimer > 4.5f && !isRotating)
+                if(cooldownTimer > Constants.SHIP_SHIELD_COOLDOWN_TIME && !isRotating)
                 {
                     ActivateShield();
                 }
@@ -62,7 +62,7 @@ public class ShieldController : MonoBehaviour
             if (!boat.state.ShieldActive)
             {
                 isRotating = false;
-                if (cooldownTimer > 4.5f)
+                if (cooldownTimer > Constants.SHIP_SHIELD_COOLDOWN_TIME)
                 {
                     ActivateShield();
                 }
@@ -92,7 +92,7 @@ public class ShieldController : MonoBehaviour
 
     public void RotateShield(Vector3 leftController)
     {
-        if (leftController.magnitude > 0.2f)
+        if (leftController.magnitude > Constants.INPUT_STICK_DEADZONE_VALUE)
         {
             // The angle is measured from stick-up and made negative for left, giving -180..180
             // relative to the boat's heading.

@@ -52,7 +52,7 @@ public class Whirlpool : Bolt.EntityBehaviour<IDeathZone>
             // The pull radius is half the width and the funnel a tenth of that: size 3 gives 12
             // and 1.2.
             float normaleRadius = state.size * 8 / 2;
-            float funnelRadius = normaleRadius * 0.1f;
+            float funnelRadius = normaleRadius * Constants.DEATHZONE_WHIRLPOOL_KILL_SHIP_RADIUS_PERCENTAGE;
 
             // A boat inside the funnel is dropped from the game list and its entity is destroyed.
             if (dist < funnelRadius)
@@ -65,7 +65,7 @@ public class Whirlpool : Bolt.EntityBehaviour<IDeathZone>
             {
                 // The pull grows as 1/dist toward the centre and scales with size. At size 3 and
                 // dist 6: 9e5 × 3 / 6 = 450,000.
-                boat.GetComponent<Rigidbody>().AddForce(direction.normalized * -1 / dist * 9 * 100000 * state.size);
+                boat.GetComponent<Rigidbody>().AddForce(direction.normalized * -1 / dist * Constants.DEATHZONE_WHIRLPOOL_PULL_FORCE * state.size);
             }
         }
     }

@@ -23,12 +23,12 @@ public class WindHandler : MonoBehaviour
         set
         {
             _strength = Mathf.Abs(value);
-            if (IsBoostWind && _strength < 3f)
+            if (IsBoostWind && _strength < Constants.WIND_STRENGTH_TO_BE_BOOSTWIND)
             {
                 IsBoostWind = false;
                 WindIndicatorUI.color = Color.white;
             }
-            if (!IsBoostWind && _strength > 3f)
+            if (!IsBoostWind && _strength > Constants.WIND_STRENGTH_TO_BE_BOOSTWIND)
             {
                 IsBoostWind = true;
                 WindIndicatorUI.color = Color.yellow;
