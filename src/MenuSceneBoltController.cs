@@ -111,7 +111,7 @@ public class MenuSceneBoltController : Bolt.GlobalEventListener
 
         foreach (KeyValuePair<Guid, UdpSession> session in sessionList)
         {
-            UdpSession photonSession = (UdpSession)session.Value;
+            UdpSession photonSession = session.Value;
 
             if (photonSession.Source == UdpSessionSource.Photon)
             {

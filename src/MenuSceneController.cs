@@ -30,7 +30,7 @@ public class MenuSceneController : MonoBehaviour
 
         // FindObjectsOfTypeAll also returns inactive buttons, so buttons on hidden panels get the
         // new language too.
-        languageButtons = Resources.FindObjectsOfTypeAll<UIButton>().ToList(); ;
+        languageButtons = Resources.FindObjectsOfTypeAll<UIButton>().ToList();
 
 
         ReturnToMainMenu();

@@ -20,8 +20,6 @@ public class OceanTileFallOffHandler : MonoBehaviour
     private void Update()
     {
         remainingTime -= Time.deltaTime;
-        // Goes from 1 at the start to 0 at fall-off, then below 0.
-        float relativeTimeLeft = remainingTime / timeToFallOff;
     }
 
 }

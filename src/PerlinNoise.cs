@@ -26,8 +26,8 @@ public class PerlinNoise
     public float GetPerlinAtPosition(float x, float z) {
         // Coordinates are divided by width, then scale, then offset; e.g. x 50, width 100, scale
         // 0.5 gives 1 + offset.
-        float rX = ((x / (float)Width) / Scale) + OffsetX;
-        float rZ = ((z / (float)Width) / Scale) + OffsetY;
+        float rX = ((x / Width) / Scale) + OffsetX;
+        float rZ = ((z / Width) / Scale) + OffsetY;
         return Amplitude * Mathf.PerlinNoise(rX, rZ);
     }
 }

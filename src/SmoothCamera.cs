@@ -28,7 +28,7 @@ public class SmoothCamera : MonoBehaviour
             transform.position = Vector3.SmoothDamp(transform.position, targetPosition, ref velocity, SmoothTime);
 
             // Rotation
-            Quaternion targetRotation = Quaternion.LookRotation(Target.GetComponent<PlayerController>().BoatController.transform.position - transform.position);
+            Quaternion targetRotation = Quaternion.LookRotation(Target.BoatController.transform.position - transform.position);
 
             // Interpolate the current rotation with the target rotation
             transform.rotation = Quaternion.Slerp(transform.rotation, targetRotation, Time.deltaTime * 6.0f);
