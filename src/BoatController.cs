@@ -199,7 +199,7 @@ public class BoatController : EntityBehaviour<IBoat>
         // Runs on server and clients alike, so every peer plays a launch sound when the harpoon
         // detaches.
         if (!state.HarpuneAttached) {
-            int[] availableSounds = { 6, 7 };
+            int[] availableSounds = { (int)ShipSoundEnum.Sound.HarpoonShootA, (int)ShipSoundEnum.Sound.HarpoonShootB };
             int rand = Random.Range(0, availableSounds.Length);
             SoundContainer.GetComponents<AudioSource>()[availableSounds[rand]].Play();
         }

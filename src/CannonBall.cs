@@ -61,10 +61,10 @@ public class CannonBall : EntityBehaviour<ICannonBall>
         {
             // Index 18 is the volley sound; single shots pick one of five sounds at random from
             // the owning boat's container.
-            GameManager.Instance.GetBoatById(state.boatId).SoundContainer.GetComponents<AudioSource>()[18].Play();
+            GameManager.Instance.GetBoatById(state.boatId).SoundContainer.GetComponents<AudioSource>()[(int)ShipSoundEnum.Sound.CannonSalve].Play();
         } else
         {
-            int[] availableSounds = { 19, 20, 21, 22, 23 };
+            int[] availableSounds = { (int)ShipSoundEnum.Sound.CannonShotA, (int)ShipSoundEnum.Sound.CannonShotB, (int)ShipSoundEnum.Sound.CannonShotC, (int)ShipSoundEnum.Sound.CannonShotD, (int)ShipSoundEnum.Sound.CannonShotE };
             int rand = Random.Range(0, availableSounds.Length);
             GameManager.Instance.GetBoatById(state.boatId).SoundContainer.GetComponents<AudioSource>()[availableSounds[rand]].Play();
         }

@@ -76,14 +76,14 @@ public class SailController : MonoBehaviour
         if (BoatController.state.SailDown)
         {
             Sail.transform.localScale = new Vector3(0.2f, Sail.transform.localScale.y, Sail.transform.localScale.z);
-            int[] indexes = { 0, 1, 1 };
+            int[] indexes = { (int)ShipSoundEnum.Sound.SailDownA, (int)ShipSoundEnum.Sound.SailDownB, (int)ShipSoundEnum.Sound.SailDownB };
             int randomIndex = Random.Range(0, indexes.Length);
             BoatController.SoundContainer.GetComponents<AudioSource>()[indexes[randomIndex]].Play();
         }
         else
         {
             Sail.transform.localScale = new Vector3(1f, Sail.transform.localScale.y, Sail.transform.localScale.z);
-            int[] indexes = { 3, 4, 5 };
+            int[] indexes = { (int)ShipSoundEnum.Sound.SailUpA, (int)ShipSoundEnum.Sound.SailUpB, (int)ShipSoundEnum.Sound.SailUpC };
             int randomIndex = Random.Range(0, indexes.Length);
             BoatController.SoundContainer.GetComponents<AudioSource>()[indexes[randomIndex]].Play();
         }
