@@ -56,17 +56,18 @@ public class CannonBall : EntityBehaviour<ICannonBall>
     private void OnBoatIdChanged()
     {
         // Clients learn the firing boat only from the replicated id.
-        ParentBoat = GameManager.Instance.GetBoatById(state.boatId).gameObject;
+        BoatController boat = GameManager.Instance.GetBoatById(state.boatId);
+        ParentBoat = boat.gameObject;
         if(state.isSalve)
         {
             // Index 18 is the volley sound; single shots pick one of five sounds at random from
             // the owning boat's container.
-            GameManager.Instance.GetBoatById(state.boatId).SoundContainer.GetComponents<AudioSource>()[(int)ShipSoundEnum.Sound.CannonSalve].Play();
+            boat.SoundContainer.GetComponents<AudioSource>()[(int)ShipSoundEnum.Sound.CannonSalve].Play();
         } else
         {
             int[] availableSounds = { (int)ShipSoundEnum.Sound.CannonShotA, (int)ShipSoundEnum.Sound.CannonShotB, (int)ShipSoundEnum.Sound.CannonShotC, (int)ShipSoundEnum.Sound.CannonShotD, (int)ShipSoundEnum.Sound.CannonShotE };
             int rand = Random.Range(0, availableSounds.Length);
-            GameManager.Instance.GetBoatById(state.boatId).SoundContainer.GetComponents<AudioSource>()[availableSounds[rand]].Play();
+            boat.SoundContainer.GetComponents<AudioSource>()[availableSounds[rand]].Play();
         }
     }
 

@@ -80,8 +80,9 @@ public class GameServerBehaviours : GlobalEventListener
         PlayerController playerController = player.GetComponent<PlayerController>();
         // The joiner takes the lowest join slot that no other joiner holds, which is the join count
         // while no one has left. For example, the 4th joiner with 4 per boat gets boat 1, seat 0.
+        List<int> takenSlots = players.Values.Select(p => p.GetComponent<PlayerController>().state).Select(seat => seat.boat * playersOnBoat + seat.position).ToList();
         int slot = 1;
-        while (players.Values.Select(p => p.GetComponent<PlayerController>().state).Any(seat => seat.boat * playersOnBoat + seat.position == slot))
+        while (takenSlots.Contains(slot))
         {
             slot++;
         }
